@@ -1,0 +1,9 @@
+namespace Miner
+{
+    public enum BoulderType
+    {
+        Rock,
+        Dirt,
+        Ladder
+    }
+}

@@ -1,0 +1,10 @@
+namespace Miner
+{
+    public enum DrawLayer
+    {
+        Dirt,
+        Full,
+        Empty,
+        Objects
+    }
+}

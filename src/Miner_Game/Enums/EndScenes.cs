@@ -1,0 +1,10 @@
+namespace Miner
+{
+    enum EndScenes
+    {
+        FadeToBlack,
+        FadeFromBlack,  
+        FireWorks,
+        MessageDisplay
+    }
+}

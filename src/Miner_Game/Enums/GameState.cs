@@ -1,0 +1,19 @@
+public enum GameState
+{
+    GameLoop,
+    MainMenu,
+    OptionsMenu,
+    InventoryMenu,
+    ShopMenu,
+    SaveMenu,
+    LoadMenu,
+    ExitGame,
+    SplashScreen,
+    TutorialScreen,
+    Credits,
+    HelpScreen,
+    TeleporterMenu,
+    FoundCrystalMenu,
+    PlayerUnconsciousMenu,
+    PlayerResetMenu,
+}

@@ -1,0 +1,20 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+namespace Miner
+{
+    public struct TileTypeData
+    {
+        public float maxDamage;
+        public Color particleColour;
+        public Items itemGiven;
+        public bool isSolid;
+        public bool isDrillable;
+
+    }
+}
