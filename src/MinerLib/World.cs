@@ -65,10 +65,10 @@ namespace Miner
 						if (i > 0 && i < Minor.worldWidth) {
 							if (tiles[tileIndex(i, y)].type == (byte)TILE_TYPE.EMPTY || tiles[tileIndex(i, y)].type == (byte)TILE_TYPE.DIRT_WEAK) {
 								foundSpot = true;
-								tiles[tileIndex(x, y)].type = (byte)TILE_TYPE.DIRT_STONE;
+								tiles[tileIndex(x, y)].type = (byte)TILE_TYPE.ROCK;
 								tiles[tileIndex(i, y)].type = (byte)type;
 								if (tiles[tileIndex(i, y - 1)].type == (byte)TILE_TYPE.EMPTY || tiles[tileIndex(i, y - 1)].type == (byte)TILE_TYPE.DIRT_WEAK) {
-									tiles[tileIndex(i, y - 1)].type = (byte)TILE_TYPE.GEM_SAPPHIRE;
+									tiles[tileIndex(i, y - 1)].type = (byte)TILE_TYPE.GEM_SAPHIRE;
 								}
 								break;
 							}
@@ -100,23 +100,23 @@ namespace Miner
 					{
 						if (x >= 2 && x < Minor.worldWidth - 2 && y < barrier1Depth)
 						{
-							if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.TUB)
+							if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_1)
 							{
 								blueprintCount++;
 							}
-							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.HULL)
+							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_2)
 							{
 								blueprintCount++;
 							}
-							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.KEEL)
+							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_3)
 							{
 								blueprintCount++;
 							}
-							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.SAIL_RAIL)
+							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_4)
 							{
 								blueprintCount++;
 							}
-							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.SAIL)
+							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_5)
 							{
 								blueprintCount++;
 							}
@@ -126,23 +126,23 @@ namespace Miner
 					{
 						if (x >= 2 && x < Minor.worldWidth - 2 && y > barrier1Depth && y < barrier2Depth)
 						{
-							if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.STONE_HEAD)
+							if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_5)
 							{
 								blueprintCount++;
 							}
-							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.STONE_ARM)
+							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_4)
 							{
 								blueprintCount++;
 							}
-							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.STONE_BODY)
+							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_1)
 							{
 								blueprintCount++;
 							}
-							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.STONE_HANDLE)
+							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_3)
 							{
 								blueprintCount++;
 							}
-							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.STONE_POT)
+							else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_2)
 							{
 								blueprintCount++;
 							}
@@ -195,38 +195,38 @@ namespace Miner
 			{
 				for (int y = 0; y < Minor.worldHeight; y++)
 				{
-					if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.TUB)
+					if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_1)
 					{
 						Minor.lanternsPos[0].X = (float)(x * tileSize + tileSize / 2);
 						Minor.lanternsPos[0].Y = (float)(y * tileSize + tileSize / 2);
 						Minor.lanternsDist[0] = tileSize * 5;
 						fixBluePrintFromEdges(x, y, 0);
 					}
-					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.HULL) {
+					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_2) {
 						Minor.lanternsPos[1].X = (float)(x * tileSize + tileSize / 2);
 						Minor.lanternsPos[1].Y = (float)(y * tileSize + tileSize / 2);
 						Minor.lanternsDist[1] = tileSize * 5;
 						fixBluePrintFromEdges(x, y, 1);
 					}
-					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.KEEL) {
+					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_3) {
 						Minor.lanternsPos[2].X = (float)(x * tileSize + tileSize / 2);
 						Minor.lanternsPos[2].Y = (float)(y * tileSize + tileSize / 2);
 						Minor.lanternsDist[2] = tileSize * 5;
 						fixBluePrintFromEdges(x, y, 2);
 					}
-					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.SAIL_RAIL) {
+					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_4) {
 						Minor.lanternsPos[3].X = (float)(x * tileSize + tileSize / 2);
 						Minor.lanternsPos[3].Y = (float)(y * tileSize + tileSize / 2);
 						Minor.lanternsDist[3] = tileSize * 5;
 						fixBluePrintFromEdges(x, y, 3);
 					}
-					else if (tiles[tileIndex(x,y)].type == (byte)TILE_TYPE.SAIL) {
+					else if (tiles[tileIndex(x,y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_5) {
 						Minor.lanternsPos[4].X = (float)(x * tileSize + tileSize / 2);
 						Minor.lanternsPos[4].Y = (float)(y * tileSize + tileSize / 2);
 						Minor.lanternsDist[4] = tileSize * 5;
 						fixBluePrintFromEdges(x, y, 4);
 					}
-					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.STONE_BODY)
+					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_1)
 					{
 						if (x >= Minor.worldWidth - 5 || x < 5)
 						{
@@ -241,11 +241,11 @@ namespace Miner
 										if (tiles[tileIndex(i, y)].type == (byte)TILE_TYPE.EMPTY || tiles[tileIndex(i, y)].type == (byte)TILE_TYPE.DIRT_WEAK)
 										{
 											foundSpot = true;
-											tiles[tileIndex(x, y)].type = (byte)TILE_TYPE.DIRT_STONE;
-											tiles[tileIndex(i, y)].type = (byte)TILE_TYPE.STONE_BODY;
+											tiles[tileIndex(x, y)].type = (byte)TILE_TYPE.ROCK;
+											tiles[tileIndex(i, y)].type = (byte)TILE_TYPE.BLUE_PRINT_2_1;
 											if (tiles[tileIndex(i, y - 1)].type == (byte)TILE_TYPE.EMPTY || tiles[tileIndex(i, y - 1)].type == (byte)TILE_TYPE.DIRT_WEAK)
 											{
-												tiles[tileIndex(i, y - 1)].type = (byte)TILE_TYPE.GEM_SAPPHIRE;
+												tiles[tileIndex(i, y - 1)].type = (byte)TILE_TYPE.GEM_SAPHIRE;
 											}
 											break;
 										}
@@ -262,28 +262,28 @@ namespace Miner
 						}
 						Minor.lanternsDist[5] = tileSize * 5;
 					}
-					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.STONE_POT)
+					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_2)
 					{
 						Minor.lanternsPos[6].X = (float)(x * tileSize + tileSize / 2);
 						Minor.lanternsPos[6].Y = (float)(y * tileSize + tileSize / 2);
 						Minor.lanternsDist[6] = tileSize * 5;
 						fixBluePrintFromEdges(x, y, 6);
 					}
-					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.STONE_HANDLE)
+					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_3)
 					{
 						Minor.lanternsPos[7].X = (float)(x * tileSize + tileSize / 2);
 						Minor.lanternsPos[7].Y = (float)(y * tileSize + tileSize / 2);
 						Minor.lanternsDist[7] = tileSize * 5;
 						fixBluePrintFromEdges(x, y, 7);
 					}
-					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.STONE_ARM)
+					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_4)
 					{
 						Minor.lanternsPos[8].X = (float)(x * tileSize + tileSize / 2);
 						Minor.lanternsPos[8].Y = (float)(y * tileSize + tileSize / 2);
 						Minor.lanternsDist[8] = tileSize * 5;
 						fixBluePrintFromEdges(x, y, 8);
 					}
-					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.STONE_HEAD)
+					else if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_5)
 					{
 						Minor.lanternsPos[9].X = (float)(x * tileSize + tileSize / 2);
 						Minor.lanternsPos[9].Y = (float)(y * tileSize + tileSize / 2);
@@ -291,7 +291,7 @@ namespace Miner
 						fixBluePrintFromEdges(x, y, 9);
 					}
 					if (x < 2 || x >= mapWidth - 2) {
-						tiles[tileIndex(x, y)].type = (byte)TILE_TYPE.DIRT_STONE;	
+						tiles[tileIndex(x, y)].type = (byte)TILE_TYPE.ROCK;	
 					}
 				}
 			}
@@ -387,51 +387,51 @@ namespace Miner
 		public static void LoadContent (ContentManager Content)
 		{
 			tileTextures[(int)TILE_TYPE.EMPTY] = Content.Load<Texture2D>("tiles/empty");
-			tileTextures[(int)TILE_TYPE.DIRT_HARD] = Content.Load<Texture2D>("tiles/dirt_strong");
+			tileTextures[(int)TILE_TYPE.DIRT_STRONG] = Content.Load<Texture2D>("tiles/dirt_strong");
 			tileTextures[(int)TILE_TYPE.DIRT_WEAK] = Content.Load<Texture2D>("tiles/dirt_weak_0");
 			tileTextures[(int)TILE_TYPE.GEM_LARGE] = Content.Load<Texture2D>("resources/gem_large");
-			tileTextures[(int)TILE_TYPE.GEM_SMALL_RUBY] = Content.Load<Texture2D>("resources/gem_small");
-			tileTextures[(int)TILE_TYPE.GEM_SMALL_EMERALD] = Content.Load<Texture2D>("resources/gem_emerald_small");
+			tileTextures[(int)TILE_TYPE.GEM_SMALL] = Content.Load<Texture2D>("resources/gem_small");
+			tileTextures[(int)TILE_TYPE.GEM_EMERALD] = Content.Load<Texture2D>("resources/gem_emerald_small");
 			tileTextures[(int)TILE_TYPE.GEM_RUBY] = Content.Load<Texture2D>("resources/gem_ruby_Medium");
-			tileTextures[(int)TILE_TYPE.GEM_SAPPHIRE] = Content.Load<Texture2D>("resources/gem_Saphire_Large");
+			tileTextures[(int)TILE_TYPE.GEM_SAPHIRE] = Content.Load<Texture2D>("resources/gem_Saphire_Large");
 			tileTextures[(int)TILE_TYPE.GEM_DIAMOND] = Content.Load<Texture2D>("resources/gem_Diamond_Large");
-			tileTextures[(int)TILE_TYPE.ORE_COPPER] = Content.Load<Texture2D>("resources/copper_ore");
-			tileTextures[(int)TILE_TYPE.ORE_TIN] = Content.Load<Texture2D>("resources/tin_ore");
-			tileTextures[(int)TILE_TYPE.ORE_IRON] = Content.Load<Texture2D>("resources/iron_ore");
-			tileTextures[(int)TILE_TYPE.ORE_COBALT] = Content.Load<Texture2D>("resources/cobalt_ore");
-			tileTextures[(int)TILE_TYPE.ORE_SILVER] = Content.Load<Texture2D>("resources/silver_ore");
-			tileTextures[(int)TILE_TYPE.ORE_TITANIUM] = Content.Load<Texture2D>("resources/titanium_ore");
-			tileTextures[(int)TILE_TYPE.ORE_AURORALITE] = Content.Load<Texture2D>("resources/auroralite_ore");
-			tileTextures[(int)TILE_TYPE.ORE_INCENDIOLITE] = Content.Load<Texture2D>("resources/incediolite_ore");
-			tileTextures[(int)TILE_TYPE.ORE_HORRORLITE] = Content.Load<Texture2D>("resources/horrorlite_ore");
-			tileTextures[(int)TILE_TYPE.ORE_MYTHOLITE] = Content.Load<Texture2D>("resources/mytholite_ore");
-			tileTextures[(int)TILE_TYPE.ORE_ROYALITE] = Content.Load<Texture2D>("resources/royalite_ore");
-			tileTextures[(int)TILE_TYPE.ORE_DEATHIUM] = Content.Load<Texture2D>("resources/deathium_ore");
-			tileTextures[(int)TILE_TYPE.ORE_TOXIUM] = Content.Load<Texture2D>("resources/toxium_ore");			
-			tileTextures[(int)TILE_TYPE.ORE_INFERNALITE] = Content.Load<Texture2D>("resources/infernalite_ore");	
+			tileTextures[(int)TILE_TYPE.COPPER] = Content.Load<Texture2D>("resources/copper_ore");
+			tileTextures[(int)TILE_TYPE.TIN] = Content.Load<Texture2D>("resources/tin_ore");
+			tileTextures[(int)TILE_TYPE.IRON] = Content.Load<Texture2D>("resources/iron_ore");
+			tileTextures[(int)TILE_TYPE.COBALT] = Content.Load<Texture2D>("resources/cobalt_ore");
+			tileTextures[(int)TILE_TYPE.SILVER] = Content.Load<Texture2D>("resources/silver_ore");
+			tileTextures[(int)TILE_TYPE.TITANIUM] = Content.Load<Texture2D>("resources/titanium_ore");
+			tileTextures[(int)TILE_TYPE.AURORALITE] = Content.Load<Texture2D>("resources/auroralite_ore");
+			tileTextures[(int)TILE_TYPE.INCEDIOLITE] = Content.Load<Texture2D>("resources/incediolite_ore");
+			tileTextures[(int)TILE_TYPE.HORRORLITE] = Content.Load<Texture2D>("resources/horrorlite_ore");
+			tileTextures[(int)TILE_TYPE.MYTHOLITE] = Content.Load<Texture2D>("resources/mytholite_ore");
+			tileTextures[(int)TILE_TYPE.ROYALITE] = Content.Load<Texture2D>("resources/royalite_ore");
+			tileTextures[(int)TILE_TYPE.DEATHIUM] = Content.Load<Texture2D>("resources/deathium_ore");
+			tileTextures[(int)TILE_TYPE.TOXIUM] = Content.Load<Texture2D>("resources/toxium_ore");			
+			tileTextures[(int)TILE_TYPE.INFERNALITE] = Content.Load<Texture2D>("resources/infernalite_ore");	
 			tileTextures[(int)TILE_TYPE.GOLD_SMALL] = Content.Load<Texture2D>("resources/gold_small");	
 			tileTextures[(int)TILE_TYPE.GOLD_LARGE] = Content.Load<Texture2D>("resources/gold_small");
-			tileTextures[(int)TILE_TYPE.GRASS_ROOTS] = Content.Load<Texture2D>("tiles/grass_roots");
-			tileTextures[(int)TILE_TYPE.GRASS] = Content.Load<Texture2D>("tiles/grass");
+			tileTextures[(int)TILE_TYPE.GRASS] = Content.Load<Texture2D>("tiles/grass_roots");
+			tileTextures[(int)TILE_TYPE.GRASS_TALL] = Content.Load<Texture2D>("tiles/grass");
 
 			tileTextures[(int)TILE_TYPE.EMPTY_UNKNOWN] = Content.Load<Texture2D>("tiles/empty");
 			tileTextures[(int)TILE_TYPE.LADDER] = Content.Load<Texture2D>("items/ladder");
-			tileTextures[(int)TILE_TYPE.DIRT_STONE] = Content.Load<Texture2D>("tiles/rock");
+			tileTextures[(int)TILE_TYPE.ROCK] = Content.Load<Texture2D>("tiles/rock");
+			tileTextures[(int)TILE_TYPE.SKY] = Content.Load<Texture2D>("tiles/empty");
 			tileTextures[(int)TILE_TYPE.START] = Content.Load<Texture2D>("tiles/empty");
-			tileTextures[(int)TILE_TYPE.GRASS_TALL] = Content.Load<Texture2D>("tiles/empty");
 
-			tileTextures[(int)TILE_TYPE.TUB] = Content.Load<Texture2D>("items/blueprint");
-			tileTextures[(int)TILE_TYPE.HULL] = Content.Load<Texture2D>("items/blueprint");
-			tileTextures[(int)TILE_TYPE.KEEL] = Content.Load<Texture2D>("items/blueprint");
-			tileTextures[(int)TILE_TYPE.SAIL_RAIL] = Content.Load<Texture2D>("items/blueprint");
-			tileTextures[(int)TILE_TYPE.SAIL] = Content.Load<Texture2D>("items/blueprint");
-			tileTextures[(int)TILE_TYPE.STONE_BODY] = Content.Load<Texture2D>("items/blueprint");
-			tileTextures[(int)TILE_TYPE.STONE_POT] = Content.Load<Texture2D>("items/blueprint");
-			tileTextures[(int)TILE_TYPE.STONE_HANDLE] = Content.Load<Texture2D>("items/blueprint");
-			tileTextures[(int)TILE_TYPE.STONE_ARM] = Content.Load<Texture2D>("items/blueprint");
-			tileTextures[(int)TILE_TYPE.STONE_HEAD] = Content.Load<Texture2D>("items/blueprint");
-			tileTextures[(int)TILE_TYPE.BARRIER_UP] = Content.Load<Texture2D>("tiles/barrier");
-			tileTextures[(int)TILE_TYPE.BARRIER_DOWN] = Content.Load<Texture2D>("tiles/barrier");
+			tileTextures[(int)TILE_TYPE.BLUE_PRINT_1_1] = Content.Load<Texture2D>("items/blueprint");
+			tileTextures[(int)TILE_TYPE.BLUE_PRINT_1_2] = Content.Load<Texture2D>("items/blueprint");
+			tileTextures[(int)TILE_TYPE.BLUE_PRINT_1_3] = Content.Load<Texture2D>("items/blueprint");
+			tileTextures[(int)TILE_TYPE.BLUE_PRINT_1_4] = Content.Load<Texture2D>("items/blueprint");
+			tileTextures[(int)TILE_TYPE.BLUE_PRINT_1_5] = Content.Load<Texture2D>("items/blueprint");
+			tileTextures[(int)TILE_TYPE.BLUE_PRINT_2_1] = Content.Load<Texture2D>("items/blueprint");
+			tileTextures[(int)TILE_TYPE.BLUE_PRINT_2_2] = Content.Load<Texture2D>("items/blueprint");
+			tileTextures[(int)TILE_TYPE.BLUE_PRINT_2_3] = Content.Load<Texture2D>("items/blueprint");
+			tileTextures[(int)TILE_TYPE.BLUE_PRINT_2_4] = Content.Load<Texture2D>("items/blueprint");
+			tileTextures[(int)TILE_TYPE.BLUE_PRINT_2_5] = Content.Load<Texture2D>("items/blueprint");
+			tileTextures[(int)TILE_TYPE.BARRIER_1] = Content.Load<Texture2D>("tiles/barrier");
+			tileTextures[(int)TILE_TYPE.BARRIER_2] = Content.Load<Texture2D>("tiles/barrier");
 			tileTextures[(int)TILE_TYPE.TELEPORTER] = Content.Load<Texture2D>("scenery/teleporter");
 			
 			// check all textures loaded
@@ -530,9 +530,9 @@ namespace Miner
 				if (tiles[index].type == (byte)TILE_TYPE.EMPTY ||
 					tiles[index].type == (byte)TILE_TYPE.EMPTY_UNKNOWN ||
 					tiles[index].type == (byte)TILE_TYPE.LADDER ||
-					tiles[index].type == (byte)TILE_TYPE.START ||
+					tiles[index].type == (byte)TILE_TYPE.SKY ||
 					tiles[index].type == (byte)TILE_TYPE.TELEPORTER ||
-					tiles[index].type == (byte)TILE_TYPE.GRASS_TALL) {
+					tiles[index].type == (byte)TILE_TYPE.START) {
 					return false;
 				}
 				return true;
@@ -687,7 +687,7 @@ namespace Miner
 
 					// draw tile
 					if (drawLayer == DrawLayer.Objects) {
-						if (tiles[index].type == (byte)TILE_TYPE.GRASS_ROOTS || tiles[index].type == (byte)TILE_TYPE.GRASS) {
+						if (tiles[index].type == (byte)TILE_TYPE.GRASS || tiles[index].type == (byte)TILE_TYPE.GRASS_TALL) {
 							spriteBatch.Draw(World.tileTextures[tiles[index].type], rect, Color.White);
 						} else if (tiles[index].type == (byte)TILE_TYPE.LADDER || tiles[index].type == (byte)TILE_TYPE.TELEPORTER) {
 							if (tiles[index].type == (byte)TILE_TYPE.TELEPORTER) {
@@ -699,12 +699,12 @@ namespace Miner
 							spriteBatch.Draw(World.tileTextures[tiles[index].type], rect, Color.White);
 	
 						}
-					} else if (drawLayer == DrawLayer.BackgroundSmooth) {
+					} else if (drawLayer == DrawLayer.Dirt) {
 						spriteBatch.Draw(World.weakDirtTextures[tiles[index].random], rect, new Color(168, 168, 168, 255));
 					} else if (drawLayer == DrawLayer.Empty) {
-						if (tiles[index].type != (byte)TILE_TYPE.START
+						if (tiles[index].type != (byte)TILE_TYPE.SKY
 						    && tiles[index].type != (byte)TILE_TYPE.EMPTY_UNKNOWN
-						    && tiles[index].type != (byte)TILE_TYPE.GRASS) {
+						    && tiles[index].type != (byte)TILE_TYPE.GRASS_TALL) {
 							Color colour = Color.LightGray;
 							if (tiles[index].edges == 0 && !isTileFilled(sX, sY)) {
 								spriteBatch.Draw(World.tileTextures[(int)TILE_TYPE.EMPTY], rect, colour);
@@ -764,7 +764,7 @@ namespace Miner
 					
 					} else if (drawLayer == DrawLayer.Full) {
 						Color colour = Color.White;
-						if (tiles[index].type != (byte)TILE_TYPE.START && tiles[index].type != (byte)TILE_TYPE.GRASS) {
+						if (tiles[index].type != (byte)TILE_TYPE.SKY && tiles[index].type != (byte)TILE_TYPE.GRASS_TALL) {
 	
 							Color col = Color.White;
 							
@@ -784,24 +784,24 @@ namespace Miner
 								break;
 
 							
-							case TILE_TYPE.GRASS_TALL: // 23
+							case TILE_TYPE.START: // 23
 								// prevents the below being drawn
 								break;
-							case TILE_TYPE.GRASS: // 24
+							case TILE_TYPE.GRASS_TALL: // 24
 								// prevents the below being drawn
 								break;
 							case TILE_TYPE.DIRT_WEAK: // 2
 								// prevents the below being drawn
 								break;
-							case TILE_TYPE.START:
+							case TILE_TYPE.SKY:
 								// prevents the below being drawn
 								break;
 							
 							default:
 								Rectangle source = new Rectangle(0, 0, World.tileTextures[(int)tiles[index].type].Width, World.tileTextures[(int)tiles[index].type].Height);
-								if (tiles[index].random > 5 && tiles[index].type != (byte)TILE_TYPE.GRASS_ROOTS) {
+								if (tiles[index].random > 5 && tiles[index].type != (byte)TILE_TYPE.GRASS) {
 									spriteEffect = SpriteEffects.FlipHorizontally;
-									if (tiles[index].random > 8 && tiles[index].type == (byte) TILE_TYPE.DIRT_STONE) {
+									if (tiles[index].random > 8 && tiles[index].type == (byte) TILE_TYPE.ROCK) {
 										spriteEffect = SpriteEffects.FlipVertically;
 										if (tiles[index].random > 10) {
 											spriteEffect = SpriteEffects.FlipHorizontally | SpriteEffects.FlipVertically;
@@ -825,8 +825,8 @@ namespace Miner
 							}
 							
 						}
-						if (tiles[index].type == (byte)TILE_TYPE.BARRIER_UP
-						    || tiles[index].type == (byte)TILE_TYPE.BARRIER_DOWN) {
+						if (tiles[index].type == (byte)TILE_TYPE.BARRIER_1
+						    || tiles[index].type == (byte)TILE_TYPE.BARRIER_2) {
 							spriteBatch.Draw(World.tileTextures[tiles[index].type], rect, Color.White);
 						}
 					}
@@ -1086,11 +1086,12 @@ namespace Miner
 			// ------------------
 
 			// apply velocity
+			float old_posY = ob.position.Y;
 			ob.touchingFloor = false;
 			ob.position.Y += (float)ob.velocity.Y * deltaTime;
 
 			if (mapSolidCollision((int)ob.position.X, (int)ob.position.Y, (int)ob.size.X, (int)ob.size.Y)) {
-				ob.position.X = old_posX;
+				ob.position.Y = old_posY;
 				ob.velocity.Y = -ob.velocity.Y;
 				hit = true;
 			}
@@ -1253,34 +1254,34 @@ namespace Miner
 				}
 			}
 			if (removeTile) {
-				if (tiles[index].type == (byte) TILE_TYPE.TUB) {
+				if (tiles[index].type == (byte) TILE_TYPE.BLUE_PRINT_1_1) {
 					Minor.lanternsDist[0] = tileSize * 4.5f;
 				}
-				if (tiles[index].type == (byte) TILE_TYPE.HULL) {
+				if (tiles[index].type == (byte) TILE_TYPE.BLUE_PRINT_1_2) {
 					Minor.lanternsDist[1] = tileSize * 4.5f;
 				}
-				if (tiles[index].type == (byte) TILE_TYPE.KEEL) {
+				if (tiles[index].type == (byte) TILE_TYPE.BLUE_PRINT_1_3) {
 					Minor.lanternsDist[2] = tileSize * 4.5f;
 				}		
-				if (tiles[index].type == (byte) TILE_TYPE.SAIL_RAIL) {
+				if (tiles[index].type == (byte) TILE_TYPE.BLUE_PRINT_1_4) {
 					Minor.lanternsDist[3] = tileSize * 4.5f;
 				}
-				if (tiles[index].type == (byte) TILE_TYPE.SAIL) {
+				if (tiles[index].type == (byte) TILE_TYPE.BLUE_PRINT_1_5) {
 					Minor.lanternsDist[4] = tileSize * 4.5f;
 				}
-				if (tiles[index].type == (byte) TILE_TYPE.STONE_BODY) {
+				if (tiles[index].type == (byte) TILE_TYPE.BLUE_PRINT_2_1) {
 					Minor.lanternsDist[5] = tileSize * 4.5f;
 				}
-				if (tiles[index].type == (byte) TILE_TYPE.STONE_POT) {
+				if (tiles[index].type == (byte) TILE_TYPE.BLUE_PRINT_2_2) {
 					Minor.lanternsDist[6] = tileSize * 4.5f;
 				}				
-				if (tiles[index].type == (byte) TILE_TYPE.STONE_HANDLE) {
+				if (tiles[index].type == (byte) TILE_TYPE.BLUE_PRINT_2_3) {
 					Minor.lanternsDist[7] = tileSize * 4.5f;
 				}
-				if (tiles[index].type == (byte) TILE_TYPE.STONE_ARM) {
+				if (tiles[index].type == (byte) TILE_TYPE.BLUE_PRINT_2_4) {
 					Minor.lanternsDist[8] = tileSize * 4.5f;
 				}
-				if (tiles[index].type == (byte) TILE_TYPE.STONE_HEAD) {
+				if (tiles[index].type == (byte) TILE_TYPE.BLUE_PRINT_2_5) {
 					Minor.lanternsDist[9] = tileSize * 4.5f;
 				}
 
@@ -1291,7 +1292,7 @@ namespace Miner
 				// handle wrapped sides
 				if (startTile_x < 0)
 					startTile_x += tileSize * Minor.worldWidth;
-				if (tiles[tileIndex(startTile_x, startTile_y - 1)].type == (byte)TILE_TYPE.DIRT_STONE) {
+				if (tiles[tileIndex(startTile_x, startTile_y - 1)].type == (byte)TILE_TYPE.ROCK) {
 					tiles[tileIndex(startTile_x, startTile_y - 1)].type = (byte)TILE_TYPE.DIRT_WEAK;
 					dig(x, y - tileSize, deltaTime * 100000.0f, true);
 					updateEdges(startTile_x, startTile_y - 1);
@@ -1316,8 +1317,8 @@ namespace Miner
 				Vector2 v2 = new Vector2();
 				if (createParticles) {
 					// don't create dirt particles below barriers
-					if (tiles[tileIndex(startTile_x, startTile_y - 1)].type != (byte)TILE_TYPE.BARRIER_UP
-						&& tiles[tileIndex(startTile_x, startTile_y - 1)].type != (byte)TILE_TYPE.BARRIER_DOWN) {
+					if (tiles[tileIndex(startTile_x, startTile_y - 1)].type != (byte)TILE_TYPE.BARRIER_1
+						&& tiles[tileIndex(startTile_x, startTile_y - 1)].type != (byte)TILE_TYPE.BARRIER_2) {
 
 						for (int i = 0; i < 30; i++) {
 							v2.X = (float)Minor.rnd.NextDouble() * (tileSize * 0.75f);
@@ -1363,10 +1364,10 @@ namespace Miner
 				for (y = 0; y < mapWidth; y++) {
 					index = tileIndex(y, x);
 					
-					tiles[index].type = (byte)TILE_TYPE.START;
+					tiles[index].type = (byte)TILE_TYPE.SKY;
 
 					if (x > mapHeight - 10) {
-						tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+						tiles[index].type = (byte)TILE_TYPE.ROCK;
 					} else if (x <= Minor.earthTop) {
 						if (y < Minor.worldWidth / 2 - 6) {
 							// Sky already present in World.Draw All, in background 
@@ -1378,47 +1379,47 @@ namespace Miner
 							if (x < 100) {
 								num = (float)Minor.rnd.NextDouble();
 								if (num < 0.0025) {
-									tiles[index].type = (byte)TILE_TYPE.GEM_SMALL_EMERALD;
+									tiles[index].type = (byte)TILE_TYPE.GEM_EMERALD;
 								} else if (num < 0.05) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COPPER;
+									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.07) {
 									tiles[index].type = randomDirt;
 								} else if (num < 0.08) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_HARD;
+									tiles[index].type = (byte)TILE_TYPE.DIRT_STRONG;
 								} else if (num < 0.13) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.135) {
 								}
 							} else if (x < 200) {
 								num = (float)Minor.rnd.NextDouble();
 								if (num < 0.0035) {
-									tiles[index].type = (byte)TILE_TYPE.GEM_SMALL_EMERALD;
+									tiles[index].type = (byte)TILE_TYPE.GEM_EMERALD;
 								} else if (num < 0.04) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COPPER;
+									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.06) {
 									tiles[index].type = randomDirt;
 								} else if (num < 0.1) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_HARD;
+									tiles[index].type = (byte)TILE_TYPE.DIRT_STRONG;
 								} else if (num < 0.15) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.158) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_IRON;
+									tiles[index].type = (byte)TILE_TYPE.IRON;
 								}
 							} else if (x < 200) {
 								if (num < 0.0045f) {
-									tiles[index].type = (byte)TILE_TYPE.GEM_SMALL_EMERALD;
+									tiles[index].type = (byte)TILE_TYPE.GEM_EMERALD;
 								} else if (num < 0.015f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COBALT;
+									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.03f) {
 									tiles[index].type = randomDirt;
 								} else if (num < 0.05) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_HARD;
+									tiles[index].type = (byte)TILE_TYPE.DIRT_STRONG;
 								} else if (num < 0.1) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.11) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_IRON;
+									tiles[index].type = (byte)TILE_TYPE.IRON;
 								} else if (num < 0.14) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COPPER;
+									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.142) {
 									addKillPit(x, y, 5, TILE_TYPE.EMPTY);
 								}
@@ -1426,17 +1427,17 @@ namespace Miner
 								if (num < 0.0025f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_RUBY;
 								} else if (num < 0.015f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COBALT;
+									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.02f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.023f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_HARD;
+									tiles[index].type = (byte)TILE_TYPE.DIRT_STRONG;
 								} else if (num < 0.075f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.078f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_SILVER;
+									tiles[index].type = (byte)TILE_TYPE.SILVER;
 								} else if (num < 0.085f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COPPER;
+									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.09f) {
 									tiles[index].type = randomDirt;
 								} else if (num < 0.091f) {
@@ -1446,133 +1447,133 @@ namespace Miner
 								if (num < 0.0035f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_RUBY;
 								} else if (num < 0.01f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.02f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_HARD;
+									tiles[index].type = (byte)TILE_TYPE.DIRT_STRONG;
 								} else if (num < 0.04f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.05f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_SILVER;
+									tiles[index].type = (byte)TILE_TYPE.SILVER;
 								} else if (num < 0.055f) {
 									tiles[index].type = (byte)TILE_TYPE.GOLD_SMALL;
 								} else if (num < 0.075f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COPPER;
+									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.085f) {
 									tiles[index].type = randomDirt;
 								} else if (num < 0.1f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COBALT;
+									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.102f) {
 									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 500) {
 								if (num < 0.005f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_AURORALITE;
+									tiles[index].type = (byte)TILE_TYPE.AURORALITE;
 								} else if (num < 0.025f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.035f) {
 									tiles[index].type = (byte)TILE_TYPE.GOLD_SMALL;
 								} else if (num < 0.036f) {
-									tiles[index].type = (byte)TILE_TYPE.GEM_SAPPHIRE;
+									tiles[index].type = (byte)TILE_TYPE.GEM_SAPHIRE;
 								} else if (num < 0.06f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.0608f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_SILVER;
+									tiles[index].type = (byte)TILE_TYPE.SILVER;
 								} else if (num < 0.065f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COPPER;
+									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.07f) {
 									tiles[index].type = randomDirt;
 								} else if (num < 0.09f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COBALT;
+									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								}
 							} else if (x < barrier2Depth) {
 								if (num < 0.02f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_AURORALITE;
+									tiles[index].type = (byte)TILE_TYPE.AURORALITE;
 								} else if (num < 0.0245f) {
 									tiles[index].type = (byte)TILE_TYPE.GOLD_SMALL;
 								} else if (num < 0.0265f) {
-									tiles[index].type = (byte)TILE_TYPE.GEM_SAPPHIRE;
+									tiles[index].type = (byte)TILE_TYPE.GEM_SAPHIRE;
 								} else if (num < 0.021f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_HARD;
+									tiles[index].type = (byte)TILE_TYPE.DIRT_STRONG;
 								} else if (num < 0.058f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.063f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.073f) {
 									tiles[index].type = randomDirt;
 								} else if (num < 0.083f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COBALT;
+									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.086f) {
 									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 700) {
 								if (num < 0.004f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_INCENDIOLITE;
+									tiles[index].type = (byte)TILE_TYPE.INCEDIOLITE;
 								} else if (num < 0.014f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_DIAMOND;
 								} else if (num < 0.14f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.15f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.16f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_AURORALITE;
+									tiles[index].type = (byte)TILE_TYPE.AURORALITE;
 								} else if (num < 0.17f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COBALT;
+									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.171f) {
 									addKillPit(x, y, 5, TILE_TYPE.EMPTY);
 								}
 							} else if (x < 800) {
 								if (num < 0.004f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_INCENDIOLITE;
+									tiles[index].type = (byte)TILE_TYPE.INCEDIOLITE;
 								} else if (num < 0.014f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_DIAMOND;
 								} else if (num < 0.14f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.15f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.16f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_AURORALITE;
+									tiles[index].type = (byte)TILE_TYPE.AURORALITE;
 								} else if (num < 0.17f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COBALT;
+									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.175f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_HORRORLITE;
+									tiles[index].type = (byte)TILE_TYPE.HORRORLITE;
 								} else if (num < 0.176f) {
 									addKillPit(x, y, 5, TILE_TYPE.EMPTY);
 								}
 							} else if (x < 900) {
 								if (num < 0.004f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_INCENDIOLITE;
+									tiles[index].type = (byte)TILE_TYPE.INCEDIOLITE;
 								} else if (num < 0.014f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_DIAMOND;
 								} else if (num < 0.14f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.15f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.16f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_AURORALITE;
+									tiles[index].type = (byte)TILE_TYPE.AURORALITE;
 								} else if (num < 0.17f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COBALT;
+									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.18f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_HORRORLITE;
+									tiles[index].type = (byte)TILE_TYPE.HORRORLITE;
 								} else if (num < 0.185f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_MYTHOLITE;
+									tiles[index].type = (byte)TILE_TYPE.MYTHOLITE;
 								} else if (num < 0.187f) {
 									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 1000) {
 								if (num < 0.004f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_INCENDIOLITE;
+									tiles[index].type = (byte)TILE_TYPE.INCEDIOLITE;
 								} else if (num < 0.014f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_DIAMOND;
 								} else if (num < 0.14f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.16f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_COBALT;
+									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.17f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_HORRORLITE;
+									tiles[index].type = (byte)TILE_TYPE.HORRORLITE;
 								} else if (num < 0.18f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_MYTHOLITE;
+									tiles[index].type = (byte)TILE_TYPE.MYTHOLITE;
 								} else if (num < 0.183f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TOXIUM;
+									tiles[index].type = (byte)TILE_TYPE.TOXIUM;
 								} else if (num < 0.1831f) {
 									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
@@ -1580,15 +1581,15 @@ namespace Miner
 								if (num < 0.014f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_DIAMOND;
 								} else if (num < 0.14f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.16f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.163f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_HORRORLITE;
+									tiles[index].type = (byte)TILE_TYPE.HORRORLITE;
 								} else if (num < 0.18f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_MYTHOLITE;
+									tiles[index].type = (byte)TILE_TYPE.MYTHOLITE;
 								} else if (num < 0.183f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TOXIUM;
+									tiles[index].type = (byte)TILE_TYPE.TOXIUM;
 								} else if (num < 0.1831f) {
 									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
@@ -1596,82 +1597,82 @@ namespace Miner
 								if (num < 0.014f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_DIAMOND;
 								} else if (num < 0.14f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.16f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.163f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_HORRORLITE;
+									tiles[index].type = (byte)TILE_TYPE.HORRORLITE;
 								} else if (num < 0.18f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_MYTHOLITE;
+									tiles[index].type = (byte)TILE_TYPE.MYTHOLITE;
 								} else if (num < 0.189f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TOXIUM;
+									tiles[index].type = (byte)TILE_TYPE.TOXIUM;
 								} else if (num < 0.192f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_ROYALITE;
+									tiles[index].type = (byte)TILE_TYPE.ROYALITE;
 								} else if (num < 0.1921f) {
 									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 1300) {
 								if (num < 0.14f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.16f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.163f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_HORRORLITE;
+									tiles[index].type = (byte)TILE_TYPE.HORRORLITE;
 								} else if (num < 0.165f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_MYTHOLITE;
+									tiles[index].type = (byte)TILE_TYPE.MYTHOLITE;
 								} else if (num < 0.17f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TOXIUM;
+									tiles[index].type = (byte)TILE_TYPE.TOXIUM;
 								} else if (num < 0.175f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_ROYALITE;
+									tiles[index].type = (byte)TILE_TYPE.ROYALITE;
 								} else if (num < 0.1751f) {
 									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 1400) {
 								if (num < 0.14f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.16f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TITANIUM;
+									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.163f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_INFERNALITE;
+									tiles[index].type = (byte)TILE_TYPE.INFERNALITE;
 								} else if (num < 0.165f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_MYTHOLITE;
+									tiles[index].type = (byte)TILE_TYPE.MYTHOLITE;
 								} else if (num < 0.17f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_TOXIUM;
+									tiles[index].type = (byte)TILE_TYPE.TOXIUM;
 								} else if (num < 0.175f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_ROYALITE;
+									tiles[index].type = (byte)TILE_TYPE.ROYALITE;
 								} else if (num < 0.1751f) {
 									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 1500) {
 								if (num < 0.14f) {
-									tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.183f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_INFERNALITE;
+									tiles[index].type = (byte)TILE_TYPE.INFERNALITE;
 								} else if (num < 0.195f) {
-									tiles[index].type = (byte)TILE_TYPE.ORE_ROYALITE;
+									tiles[index].type = (byte)TILE_TYPE.ROYALITE;
 								} 
 							}
 						}
 					}
 					// Earth texture top layer
 					if (x == Minor.earthTop + 1) {
-						tiles[index].type = (byte)(TILE_TYPE.GRASS_ROOTS);
+						tiles[index].type = (byte)(TILE_TYPE.GRASS);
 						if (y / 3 == World.tileSize / 3) {
 							tiles[index].type = (byte)TILE_TYPE.EMPTY;
 						}
 					}
 					if (x == Minor.earthTop) {
 						if (y / 3 != World.tileSize / 3) {
-							tiles[index].type = (byte)TILE_TYPE.GRASS;
+							tiles[index].type = (byte)TILE_TYPE.GRASS_TALL;
 						}
 					}
 					if (x == Minor.earthTop + 3) {
 						if (y / 3 == World.tileSize / 3) {
-							tiles[index].type = (byte)TILE_TYPE.GRASS_ROOTS;
+							tiles[index].type = (byte)TILE_TYPE.GRASS;
 						}
 					}
 					if (y < 2 || y >= mapWidth - 2) {
-						tiles[index].type = (byte)TILE_TYPE.DIRT_STONE;
+						tiles[index].type = (byte)TILE_TYPE.ROCK;
 					}
 				}
 			}
@@ -1680,10 +1681,10 @@ namespace Miner
 					if (y >= 2 && y < mapWidth - 2) {
 						index = tileIndex(y, x);
 						if (x == barrier1Depth) {
-							tiles[index].type = (byte)TILE_TYPE.BARRIER_UP;
+							tiles[index].type = (byte)TILE_TYPE.BARRIER_1;
 						}
 						if (x == barrier2Depth) {
-							tiles[index].type = (byte)TILE_TYPE.BARRIER_DOWN;
+							tiles[index].type = (byte)TILE_TYPE.BARRIER_2;
 						}
 
 						updateEdge(y, x);
@@ -1712,49 +1713,49 @@ namespace Miner
 			xSpot /= tileSize;
 			ySpot /= tileSize;
 
-			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.TUB;
+			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.BLUE_PRINT_1_1;
 			
 			Minor.lanternsPos[0].X = (float)(xSpot * tileSize + tileSize / 2);
 			Minor.lanternsPos[0].Y = (float)(ySpot * tileSize + tileSize / 2);
 			Minor.lanternsDist[0] = tileSize * 5;	
-			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.TUB) {
+			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_1_1) {
 				xSpot = (int)(Minor.rnd.NextDouble() * (maxX - minX)) + minX;
 				ySpot = (int)(Minor.rnd.NextDouble() * (maxY - minY)) + minY;
 			}
-			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.HULL;
+			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.BLUE_PRINT_1_2;
 			
 			Minor.lanternsPos[1].X = (float)(xSpot * tileSize + tileSize / 2);
 			Minor.lanternsPos[1].Y = (float)(ySpot * tileSize + tileSize / 2);
 			Minor.lanternsDist[1] = tileSize * 5;
-			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.TUB || 
-			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.HULL) {
+			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_1_1 || 
+			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_1_2) {
 				xSpot = (int)(Minor.rnd.NextDouble() * (maxX - minX)) + minX;
 				ySpot = (int)(Minor.rnd.NextDouble() * (maxY - minY)) + minY;
 			}
-			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.KEEL;
+			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.BLUE_PRINT_1_3;
 
 			Minor.lanternsPos[2].X = (float)(xSpot * tileSize + tileSize / 2);
 			Minor.lanternsPos[2].Y = (float)(ySpot * tileSize + tileSize / 2);
 			Minor.lanternsDist[2] = tileSize * 5;	
-			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.TUB || 
-			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.HULL ||
-			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.KEEL) {
+			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_1_1 || 
+			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_1_2 ||
+			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_1_3) {
 				xSpot = (int)(Minor.rnd.NextDouble() * (maxX - minX)) + minX;
 				ySpot = (int)(Minor.rnd.NextDouble() * (maxY - minY)) + minY;
 			}
-			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.SAIL_RAIL;
+			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.BLUE_PRINT_1_4;
 
 			Minor.lanternsPos[3].X = (float)(xSpot * tileSize + tileSize / 2);
 			Minor.lanternsPos[3].Y = (float)(ySpot * tileSize + tileSize / 2);
 			Minor.lanternsDist[3] = tileSize * 5;
-			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.TUB || 
-			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.HULL ||
-			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.KEEL ||
-			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.SAIL_RAIL) {
+			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_1_1 || 
+			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_1_2 ||
+			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_1_3 ||
+			       tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_1_4) {
 				xSpot = (int)(Minor.rnd.NextDouble() * (maxX - minX)) + minX;
 				ySpot = (int)(Minor.rnd.NextDouble() * (maxY - minY)) + minY;
 			}
-			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.SAIL;
+			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.BLUE_PRINT_1_5;
 
 			Minor.lanternsPos[4].X = (float)(xSpot * tileSize + tileSize / 2);
 			Minor.lanternsPos[4].Y = (float)(ySpot * tileSize + tileSize / 2);
@@ -1776,30 +1777,30 @@ namespace Miner
 
 			xSpot = (int)(Minor.rnd.NextDouble() * (maxX - minX)) + minX;
 			ySpot = (int)(Minor.rnd.NextDouble() * (maxY - minY)) + minY;
-			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.STONE_BODY;
+			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.BLUE_PRINT_2_1;
 
 			Minor.lanternsPos[5].X = (float)(xSpot * tileSize + tileSize / 2);
 			Minor.lanternsPos[5].Y = (float)(ySpot * tileSize + tileSize / 2);
 			Minor.lanternsDist[5] = tileSize * 5;
 
-			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.STONE_BODY) {
+			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_2_1) {
 				xSpot = (int)(Minor.rnd.NextDouble() * (maxX - minX)) + minX;
 				ySpot = (int)(Minor.rnd.NextDouble() * (maxY - minY)) + minY;
 			}
 
-			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.STONE_POT;
+			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.BLUE_PRINT_2_2;
 			
 			Minor.lanternsPos[6].X = (float)(xSpot * tileSize + tileSize / 2);
 			Minor.lanternsPos[6].Y = (float)(ySpot * tileSize + tileSize / 2);
 			Minor.lanternsDist[6] = tileSize * 5;
 
-			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.STONE_BODY ||
-			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.STONE_POT) {
+			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_2_1 ||
+			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_2_2) {
 				xSpot = (int)(Minor.rnd.NextDouble() * (maxX - minX)) + minX;
 				ySpot = (int)(Minor.rnd.NextDouble() * (maxY - minY)) + minY;
 			}
 
-			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.STONE_HANDLE;
+			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.BLUE_PRINT_2_3;
 
 			Minor.lanternsPos[7].X = (float)(xSpot * tileSize + tileSize / 2);
 			Minor.lanternsPos[7].Y = (float)(ySpot * tileSize + tileSize / 2);
@@ -1807,28 +1808,28 @@ namespace Miner
 
 
 
-			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.STONE_BODY ||
-			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.STONE_POT ||
-			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.STONE_HANDLE) {
+			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_2_1 ||
+			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_2_2 ||
+			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_2_3) {
 				xSpot = (int)(Minor.rnd.NextDouble() * (maxX - minX)) + minX;
 				ySpot = (int)(Minor.rnd.NextDouble() * (maxY - minY)) + minY;
 			}
 
-			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.STONE_ARM;
+			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.BLUE_PRINT_2_4;
 
 			Minor.lanternsPos[8].X = (float)(xSpot * tileSize + tileSize / 2);
 			Minor.lanternsPos[8].Y = (float)(ySpot * tileSize + tileSize / 2);
 			Minor.lanternsDist[8] = tileSize * 5;
 
-			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.STONE_BODY ||
-			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.STONE_POT ||
-			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.STONE_HANDLE ||
-			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.STONE_ARM) {
+			while (tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_2_1 ||
+			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_2_2 ||
+			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_2_3 ||
+			      tiles[tileIndex(xSpot, ySpot)].type == (byte) TILE_TYPE.BLUE_PRINT_2_4) {
 				xSpot = (int)(Minor.rnd.NextDouble() * (maxX - minX)) + minX;
 				ySpot = (int)(Minor.rnd.NextDouble() * (maxY - minY)) + minY;
 			}
 
-			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.STONE_HEAD;
+			tiles[tileIndex(xSpot, ySpot)].type = (byte) TILE_TYPE.BLUE_PRINT_2_5;
 
 			Minor.lanternsPos[9].X = (float)(xSpot * tileSize + tileSize / 2);
 			Minor.lanternsPos[9].Y = (float)(ySpot * tileSize + tileSize / 2);
@@ -1840,21 +1841,21 @@ namespace Miner
 				for (int i = startY; i > startY - depth; i--) {
 					if (i > 0 && i < Minor.worldHeight) {
 						if (i > Minor.earthTop + 1) { 
-							if (tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BARRIER_UP 
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BARRIER_DOWN
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.TUB
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.HULL
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.KEEL
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.SAIL_RAIL
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.SAIL
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.STONE_BODY
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.STONE_POT
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.STONE_HANDLE
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.STONE_ARM
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.STONE_HEAD
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.GRASS_ROOTS
+							if (tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BARRIER_1 
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BARRIER_2
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BLUE_PRINT_1_1
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BLUE_PRINT_1_2
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BLUE_PRINT_1_3
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BLUE_PRINT_1_4
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BLUE_PRINT_1_5
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BLUE_PRINT_2_1
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BLUE_PRINT_2_2
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BLUE_PRINT_2_3
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BLUE_PRINT_2_4
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.BLUE_PRINT_2_5
 							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.GRASS
-							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.START
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.GRASS_TALL
+							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.SKY
 							    && tiles[tileIndex(x, i)].type != (byte)TILE_TYPE.TELEPORTER
 								)
 							{
@@ -1870,9 +1871,9 @@ namespace Miner
 		public void addTeleporter(int x, int y, List<Scenery> scenery) {
 			if (x > 4 && x < Minor.worldWidth - 4) {
 				tiles[tileIndex(x, y)].type = (byte)TILE_TYPE.TELEPORTER;
-				tiles[tileIndex(x, y + 1)].type = (byte)TILE_TYPE.GRASS_ROOTS;
-				tiles[tileIndex(x - 1, y + 1)].type = (byte)TILE_TYPE.GRASS_ROOTS;
-				tiles[tileIndex(x + 1, y + 1)].type = (byte)TILE_TYPE.GRASS_ROOTS;
+				tiles[tileIndex(x, y + 1)].type = (byte)TILE_TYPE.GRASS;
+				tiles[tileIndex(x - 1, y + 1)].type = (byte)TILE_TYPE.GRASS;
+				tiles[tileIndex(x + 1, y + 1)].type = (byte)TILE_TYPE.GRASS;
 
 				updateEdges(x, y);
 				updateEdges(x - 1, y + 1);

@@ -1060,7 +1060,7 @@ namespace Miner
             itemTextures[(int)Items.HorrorliteOre] = Content.Load<Texture2D>("resources/horrorlite_ore");
             itemTextures[(int)Items.RoyaliteOre] = Content.Load<Texture2D>("resources/royalite_ore");
             itemTextures[(int)Items.MytholiteOre] = Content.Load<Texture2D>("resources/mytholite_ore");
-            itemTextures[(int)Items.DeathiumOre] = Content.Load<Texture2D>("resources/Deathium_ore");
+            itemTextures[(int)Items.DeathiumOre] = Content.Load<Texture2D>("resources/deathium_ore");
             itemTextures[(int)Items.ToxiumOre] = Content.Load<Texture2D>("resources/toxium_ore");
             itemTextures[(int)Items.InfernaliteOre] = Content.Load<Texture2D>("resources/infernalite_ore");
 
@@ -1092,7 +1092,7 @@ namespace Miner
 
 
 
-            for (int i = 1; i < (int)Items.NUM; i++)
+            for (int i = 1; i < (int)Items.Count; i++)
             {
                 if (itemTextures[i] == null)
                     throw new Exception("Texture has not been given.");

@@ -191,14 +191,14 @@ namespace Miner
             }
             description += invent[menuChoice].description + "\n";
             description += "\n";
-            int usage = (int)invent[menuChoice].usage & (int)Use.Equip;
+            int usage = (int)invent[menuChoice].usage & (int)ItemUse.Usable;
             if (usage > 0)
             {
                 description += "Can be equipped.\n";
             }
-            usage = (int)invent[menuChoice].usage & (int)Use.Light;
-            usage = (int)invent[menuChoice].usage & (int)Use.Action;
-            usage = (int)invent[menuChoice].usage & (int)Use.Sell;
+            usage = (int)invent[menuChoice].usage & (int)ItemUse.Usable;
+            usage = (int)invent[menuChoice].usage & (int)ItemUse.Buildable;
+            usage = (int)invent[menuChoice].usage & (int)ItemUse.Sellable;
             if (usage > 0)
             {
                 description += "Can be sold at the store.\n";

@@ -93,7 +93,7 @@ namespace Miner
                 {
                     deleteMe = true;
 
-                    if (type == BoulderType.Stone)
+                    if (type == BoulderType.Rock)
                         world.setTile((int)(position.X + size.X / 2), (int)(position.Y + size.Y / 2), TILE_TYPE.ROCK);
                     else if (type == BoulderType.Dirt)
                         world.setTile((int)(position.X + size.X / 2), (int)(position.Y + size.Y / 2), TILE_TYPE.DIRT_WEAK);

@@ -67,7 +67,7 @@ namespace Miner
             Vector2 maximumSpeed = new Vector2();
 
             #region loadTXT
-            string dataPath = System.IO.Path.Combine(StorageContainer.TitleLocation, @"Resources\scenery.xml");
+            string dataPath = System.IO.Path.Combine(StorageContainer.TitleLocation, @"Resources/scenery.xml");
 
             XmlTextReader reader = new XmlTextReader(dataPath);
             reader.XmlResolver = null;

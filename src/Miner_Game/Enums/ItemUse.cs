@@ -8,6 +8,17 @@ namespace Miner
         Usable = 8,
         InstantUse = 16,
         Buildable = 32,
-        CapacityAdd = 64
+        CapacityAdd = 64,
+        DeathLost = 128,
+
+        IndirectUse = InstantUse, // oil, fuel, upgrades: used up when acquired
+        InventoryCount = CapacityAdd, // counts towards the bag limit
+        Value = Resource, // worth money when found
+        ShowItemTile = Buildable, // shows the tile it will be placed on
+
+        EquipToUse = Usable | CapacityAdd,
+        EquipToUseFuel = Usable | CapacityAdd,
+        EquipToBuild = Usable | Buildable | CapacityAdd,
+        EquipToSell = Usable | Sellable | Resource | CapacityAdd | DeathLost
     }
 }

@@ -596,7 +596,7 @@ namespace Miner
             if (startGameInProgress >= 2 && Guide.IsTrialMode)
             {
 
-                string savePath = Path.Combine(StorageContainer.TitleLocation, "Resources\\trial_map.sav");
+                string savePath = Path.Combine(StorageContainer.TitleLocation, "Resources/trial_map.sav");
                 if (File.Exists(savePath))
                 {
                     if (loadTrialGame(savePath) == false)
@@ -1900,18 +1900,18 @@ namespace Miner
                     }
                 }
             }
-            tileData[(int)TILE_TYPE.BLUE_PRINT_2_1].isDrillable = false;
+            tileData[(int)TILE_TYPE.BARRIER_1].isDrillable = false;
             int targetPickItem = player.getItem(ItemType.PickAxe);
             if (targetPickItem > -1)
             {
                 int requiredDrillLevel = 2;
                 if (player.getItems()[targetPickItem].level >= requiredDrillLevel)
                 {
-                    tileData[(int)TILE_TYPE.BLUE_PRINT_2_1].isDrillable = true;
+                    tileData[(int)TILE_TYPE.BARRIER_1].isDrillable = true;
                 }
             }
 
-            tileData[(int)TILE_TYPE.INCEDIOLITE].isDrillable = false;
+            tileData[(int)TILE_TYPE.BARRIER_2].isDrillable = false;
 
             if (player.getCurrentDigItem() != null
                 && player.getCurrentDigItem().itemType == ItemType.Drill)
@@ -1919,7 +1919,7 @@ namespace Miner
                 int requiredDrillLevel = 2;
                 if (player.getCurrentDigItem().level >= requiredDrillLevel)
                 {
-                    tileData[(int)TILE_TYPE.INCEDIOLITE].isDrillable = true;
+                    tileData[(int)TILE_TYPE.BARRIER_2].isDrillable = true;
                 }
             }
             #endregion
@@ -2111,7 +2111,7 @@ namespace Miner
                                     int totalMoneyOnPlayer = 0;
                                     for (int j = 0; j < playerItems.Count; j++)
                                     {
-                                        if ((playerItems[j].usage & ItemUsage.Shop) > 0)
+                                        if ((playerItems[j].usage & ItemUse.Sellable) > 0)
                                         {
                                             totalMoneyOnPlayer += playerItems[j].value / 2;
                                         }
@@ -2394,27 +2394,27 @@ namespace Miner
             int capacityItemCode = -1;
             if (player.getItemMaximum() == Item.getBagCapacity(Items.BagSmall))
             {
-                capacityItemCode = Items.BagSmall;
+                capacityItemCode = (int)Items.BagSmall;
             }
             else if (player.getItemMaximum() == Item.getBagCapacity(Items.BagMedium))
             {
-                capacityItemCode = Items.BagMedium;
+                capacityItemCode = (int)Items.BagMedium;
             }
             else if (player.getItemMaximum() == Item.getBagCapacity(Items.BagLarge))
             {
-                capacityItemCode = Items.BagLarge;
+                capacityItemCode = (int)Items.BagLarge;
             }
             else if (player.getItemMaximum() == Item.getBagCapacity(Items.BagHuge))
             {
-                capacityItemCode = Items.BagHuge;
+                capacityItemCode = (int)Items.BagHuge;
             }
             else if (player.getItemMaximum() == Item.getBagCapacity(Items.BagGigantic))
             {
-                capacityItemCode = Items.BagGigantic;
+                capacityItemCode = (int)Items.BagGigantic;
             }
             else if (player.getItemMaximum() == Item.getBagCapacity(Items.BagColossal))
             {
-                capacityItemCode = Items.BagColossal;
+                capacityItemCode = (int)Items.BagColossal;
             }
 
             if (capacityItemCode != -1)
