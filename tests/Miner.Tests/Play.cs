@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 
@@ -81,6 +82,30 @@ namespace Miner.Tests
                 ((Action<Minor>)step)(Game);
             }
             return null;
+        }
+
+        /// <summary>A call that puts the player standing in column x, row y of the map.</summary>
+        public static Action<Minor> PlaceAt(int x, int y)
+        {
+            return game =>
+            {
+                game.player.position = new Vector2(x * World.tileSize + 6, y * World.tileSize + 12);
+                game.player.velocity = new Vector2(0, 0);
+            };
+        }
+
+        /// <summary>The tile in column x, row y of the trial map, which every new game in the trial starts from.</summary>
+        public static TILE_TYPE TrialTile(int x, int y)
+        {
+            using (BinaryReader reader = new BinaryReader(File.OpenRead(Path.Combine(AppContext.BaseDirectory, "Resources/trial_map.sav"))))
+            {
+                reader.ReadInt32();
+                int width = reader.ReadInt32();
+                reader.ReadInt32();
+                reader.ReadInt32();
+                reader.BaseStream.Seek((x + y * width) * 7 + 5, SeekOrigin.Current);
+                return (TILE_TYPE)reader.ReadByte();
+            }
         }
 
         /// <summary>The text printed after the last step.</summary>
