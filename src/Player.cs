@@ -1479,6 +1479,7 @@ namespace Miner
             {
             }
             dead = true;
+            diedByTeleporter = false;
             playerSprite.play(stillAnim);
             grabHookCoolDown = grabHookCoolDownAmount;
             grabHook.stop();
