@@ -303,43 +303,34 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
+    // Keeps the last value set.
     public class EffectParameter
     {
-        private float single;
-
-        internal EffectParameter(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; private set; }
-
-        internal object Value { get; private set; }
+        private object value;
 
         public void SetValue(float value)
         {
-            single = value;
-            Value = value;
+            this.value = value;
         }
 
         public void SetValue(Vector2 value)
         {
-            Value = value;
+            this.value = value;
         }
 
         public void SetValue(Vector2[] value)
         {
-            Value = value == null ? null : (Vector2[])value.Clone();
+            this.value = value;
         }
 
         public void SetValue(float[] value)
         {
-            Value = value == null ? null : (float[])value.Clone();
+            this.value = value;
         }
 
         public float GetValueSingle()
         {
-            return single;
+            return value is float ? (float)value : 0f;
         }
     }
 
@@ -351,7 +342,7 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             if (!parameters.ContainsKey(name))
             {
-                parameters.Add(name, new EffectParameter(name));
+                parameters.Add(name, new EffectParameter());
             }
         }
 

@@ -60,8 +60,6 @@ namespace Microsoft.Xna.Framework.Storage
 
         public string Path { get; private set; }
 
-        public bool IsDisposed { get; private set; }
-
         // The program's own folder, where its read-only data lies.
         public static string TitleLocation
         {
@@ -70,7 +68,6 @@ namespace Microsoft.Xna.Framework.Storage
 
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 }

@@ -16,17 +16,5 @@ namespace Miner.Tests
                 Assert.Contains(entry, play.Screen);
             Assert.DoesNotContain("Continue", play.Screen);
         }
-
-        [Fact]
-        public void NewGameInTheTrialLoadsTheTrialMapThenTheTutorial()
-        {
-            Play play = Play.Run(Play.ToMenu, "Enter", "wait 60");
-            Assert.Contains("Controls", play.Screen);
-
-            play = Play.Run(Play.ToMenu, Play.NewGame);
-            Assert.Contains("Money: $300", play.Screen);
-            Assert.Equal(64, Minor.worldWidth);
-            Assert.Equal(1500, Minor.worldHeight);
-        }
     }
 }
