@@ -549,7 +549,7 @@ namespace Miner
 				// single edge piece
 				if (!isTileFilled(x, y)) {
 					if (isTileFilled(x, y - 1) && isTileFilled(x - 1, y)) {
-						tiles[index].edges |= 1;
+						tiles[index].edges |= 16;
 					}
 					if (isTileFilled(x, y + 1) && isTileFilled(x - 1, y)) {
 						tiles[index].edges |= 64;
