@@ -40,10 +40,11 @@ namespace Miner
             if (!game.device.IsConnected) return;
 
             saveGames = new List<SaveGame>();
+            StorageContainer saveContainer = null;
             try
             {
             	string path, name;
-	            StorageContainer saveContainer = game.device.OpenContainer("Minor");
+	            saveContainer = game.device.OpenContainer("Minor");
 	            int n = 0;
 	            do
 	            {
@@ -68,6 +69,10 @@ namespace Miner
             }
             catch
             {
+                if (saveContainer != null)
+                {
+                    saveContainer.Dispose();
+                }
                 game.setGameState(GameState.MainMenu);
             }
         }
@@ -174,9 +179,10 @@ namespace Miner
                     {
                         if (game.device != null && Minor.gamer != null && game.device.IsConnected == true)
                         {
+                            StorageContainer saveContainer = null;
                             try
                             {
-                                StorageContainer saveContainer = game.device.OpenContainer("Minor");
+                                saveContainer = game.device.OpenContainer("Minor");
                                 File.Delete(saveGames[menuChoice].fileName);
                                 for(int n = menuChoice+1;n<saveGames.Count;n++)
                                 {
@@ -187,10 +193,18 @@ namespace Miner
                             }
                             catch
                             {
+                                if (saveContainer != null)
+                                {
+                                    saveContainer.Dispose();
+                                }
                                 game.setGameState(GameState.GameLoop);
                                 return;
                             }
                             updateList();
+                            if (menuChoice >= saveGames.Count && menuChoice > 0)
+                            {
+                                menuChoice = saveGames.Count - 1;
+                            }
                             confirmDelete = false;
                             try { Minor.affirmSound.Play(); }
                             catch { ; }
@@ -216,7 +230,7 @@ namespace Miner
                             menuChange = 0;
                         }
                     }
-                    if (game.keyUpHit == true || menuChange >= 1.0f)
+                    if (saveGames != null && (game.keyUpHit == true || menuChange >= 1.0f))
                     {
                         menuChoice--;
                         if (menuChoice < 0)
@@ -229,7 +243,7 @@ namespace Miner
                             catch { ; }
                         }
                     }
-                    if (game.keyDownHit == true || menuChange <= -1.0f)
+                    if (saveGames != null && (game.keyDownHit == true || menuChange <= -1.0f))
                     {
                         menuChoice++;
                         if (menuChoice >= saveGames.Count)

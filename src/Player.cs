@@ -1679,7 +1679,7 @@ namespace Miner
                         {
                             Rectangle sourceRectangle = new Rectangle(0, 0, jackHammerTexture.Width, jackHammerTexture.Height);
 
-                            spriteBatch.Draw(drillTexture, Rect, sourceRectangle,
+                            spriteBatch.Draw(jackHammerTexture, Rect, sourceRectangle,
                                 Color.White, rotation,
                                 new Vector2(sourceRectangle.Width / 2, sourceRectangle.Height / 2), sprite_effect, 0);
                         }

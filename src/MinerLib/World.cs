@@ -1340,7 +1340,7 @@ namespace Miner
 							v2.X -= (tileSize / 2);
 							v2.Y = (float)Minor.rnd.NextDouble() * (tileSize);
 							v2.Y -= (tileSize / 2);
-							Particle part = new Particle(pos, new Vector2(-100, -100), new Vector2(100, -1), new Vector2(0.0f, tileSize * 9.8f), 400, 1000, PARTICLE_REACTION.BOUNCE, World.dirtParticleTexture, colour, 0.5f);
+							Particle part = new Particle(pos + v2, new Vector2(-100, -100), new Vector2(100, -1), new Vector2(0.0f, tileSize * 9.8f), 400, 1000, PARTICLE_REACTION.BOUNCE, World.dirtParticleTexture, colour, 0.5f);
 							Minor.partSys.addParticle(part);
 						}
 					}
@@ -1405,7 +1405,7 @@ namespace Miner
 								} else if (num < 0.158) {
 									tiles[index].type = (byte)TILE_TYPE.IRON;
 								}
-							} else if (x < 200) {
+							} else if (x < barrier1Depth) {
 								if (num < 0.0045f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_EMERALD;
 								} else if (num < 0.015f) {
@@ -1421,7 +1421,7 @@ namespace Miner
 								} else if (num < 0.14) {
 									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.142) {
-									addKillPit(x, y, 5, TILE_TYPE.EMPTY);
+									addKillPit(y, x, 5, TILE_TYPE.EMPTY);
 								}
 							} else if (x < 300) {
 								if (num < 0.0025f) {
@@ -1441,7 +1441,7 @@ namespace Miner
 								} else if (num < 0.09f) {
 									tiles[index].type = randomDirt;
 								} else if (num < 0.091f) {
-									addKillPit(x, y, 5, TILE_TYPE.EMPTY);
+									addKillPit(y, x, 5, TILE_TYPE.EMPTY);
 								}
 							} else if (x < 400) {
 								if (num < 0.0035f) {
@@ -1463,7 +1463,7 @@ namespace Miner
 								} else if (num < 0.1f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.102f) {
-									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 500) {
 								if (num < 0.005f) {
@@ -1503,7 +1503,7 @@ namespace Miner
 								} else if (num < 0.083f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.086f) {
-									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 700) {
 								if (num < 0.004f) {
@@ -1519,7 +1519,7 @@ namespace Miner
 								} else if (num < 0.17f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.171f) {
-									addKillPit(x, y, 5, TILE_TYPE.EMPTY);
+									addKillPit(y, x, 5, TILE_TYPE.EMPTY);
 								}
 							} else if (x < 800) {
 								if (num < 0.004f) {
@@ -1537,7 +1537,7 @@ namespace Miner
 								} else if (num < 0.175f) {
 									tiles[index].type = (byte)TILE_TYPE.HORRORLITE;
 								} else if (num < 0.176f) {
-									addKillPit(x, y, 5, TILE_TYPE.EMPTY);
+									addKillPit(y, x, 5, TILE_TYPE.EMPTY);
 								}
 							} else if (x < 900) {
 								if (num < 0.004f) {
@@ -1557,7 +1557,7 @@ namespace Miner
 								} else if (num < 0.185f) {
 									tiles[index].type = (byte)TILE_TYPE.MYTHOLITE;
 								} else if (num < 0.187f) {
-									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 1000) {
 								if (num < 0.004f) {
@@ -1575,7 +1575,7 @@ namespace Miner
 								} else if (num < 0.183f) {
 									tiles[index].type = (byte)TILE_TYPE.TOXIUM;
 								} else if (num < 0.1831f) {
-									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 1100) {
 								if (num < 0.014f) {
@@ -1591,7 +1591,7 @@ namespace Miner
 								} else if (num < 0.183f) {
 									tiles[index].type = (byte)TILE_TYPE.TOXIUM;
 								} else if (num < 0.1831f) {
-									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 1200) {
 								if (num < 0.014f) {
@@ -1609,7 +1609,7 @@ namespace Miner
 								} else if (num < 0.192f) {
 									tiles[index].type = (byte)TILE_TYPE.ROYALITE;
 								} else if (num < 0.1921f) {
-									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 1300) {
 								if (num < 0.14f) {
@@ -1625,7 +1625,7 @@ namespace Miner
 								} else if (num < 0.175f) {
 									tiles[index].type = (byte)TILE_TYPE.ROYALITE;
 								} else if (num < 0.1751f) {
-									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 1400) {
 								if (num < 0.14f) {
@@ -1641,7 +1641,7 @@ namespace Miner
 								} else if (num < 0.175f) {
 									tiles[index].type = (byte)TILE_TYPE.ROYALITE;
 								} else if (num < 0.1751f) {
-									addKillPit(x, y, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
 							} else if (x < 1500) {
 								if (num < 0.14f) {

@@ -178,7 +178,7 @@ namespace Miner
                     if (invent[i].count > 1)
                     {
                         string number = invent[i].count.ToString(System.Globalization.CultureInfo.InvariantCulture);
-                        spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], number, new Vector2(rect.X + slide, rect.Y), color);
+                        spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], number, new Vector2(rect.X, rect.Y), color);
                     }
                 }
                rect.X = rect.X + rect.Width; 

@@ -53,12 +53,13 @@ namespace Miner
             saveGames = new List<SaveGame>();
             saveGames.Clear();
 
+            StorageContainer storageContainer = null;
             try
             {
                 string fullFilename;
                 string filename;
 
-                StorageContainer storageContainer = game.device.OpenContainer("Minor");
+                storageContainer = game.device.OpenContainer("Minor");
 
                 int counter = 0;
                 while (true)
@@ -87,6 +88,10 @@ namespace Miner
             }
             catch
             {
+                if (storageContainer != null)
+                {
+                    storageContainer.Dispose();
+                }
                 game.setGameState(GameState.GameLoop);
             }
         }
@@ -240,9 +245,10 @@ namespace Miner
                     }
                     if (game.keyEnterHit && game.device != null && Minor.gamer != null && game.device.IsConnected)
                     {
+                        StorageContainer storageContainer = null;
                         try
                         {
-                            StorageContainer storageContainer = game.device.OpenContainer("Minor");
+                            storageContainer = game.device.OpenContainer("Minor");
                             System.IO.File.Delete(saveGames[menuChoice].fileName);
                             for (int i = menuChoice + 1; i < saveGames.Count; i++)
                             {
@@ -258,6 +264,10 @@ namespace Miner
                         }
                         catch
                         {
+                            if (storageContainer != null)
+                            {
+                                storageContainer.Dispose();
+                            }
                             game.setGameState(GameState.GameLoop);
                             return;
                         }
@@ -307,7 +317,7 @@ namespace Miner
                            this.menuChange = 0;
                        }
                    }
-                   if (game.keyUpHit || menuChange >= 1)
+                   if (saveGames != null && (game.keyUpHit || menuChange >= 1))
                    {
                        this.menuChoice -= 1;
                        if (this.menuChoice < 0)
@@ -335,7 +345,7 @@ namespace Miner
                        }
                    }
 
-                   if (game.keyDownHit || menuChange <= -1)
+                   if (saveGames != null && (game.keyDownHit || menuChange <= -1))
                    {
                        this.menuChoice += 1;
                        if (this.menuChoice == maxSavedGames)

@@ -208,7 +208,7 @@ namespace Miner.Tests
             Play play = FindTheCrystal("Pad.X");
             Assert.Contains("Continue", play.Output);
             Assert.Contains("You have found the largest diamond on earth!", play.Output);
-            Assert.Contains("Return to the surface.\nStart a new mine, but retain your items.\nStay here.", play.Output);
+            Assert.Contains("Return to the surface.\n Start a new mine, but retain your items.\n Stay here.", play.Output);
             Assert.True(play.Game.player.AboveGround);
             Assert.True(play.Game.FoundCrystal);
             Assert.Equal(10000300, play.Game.player.getMoney());

@@ -255,6 +255,22 @@ namespace Miner.Tests
         }
 
         [Fact]
+        public void ANewMineHasDeathPitsInItsDeepLayers()
+        {
+            int pits = 0;
+            Play.Run(Play.ToMenu, Do(game =>
+            {
+                World world = new World(Minor.worldWidth, Minor.worldHeight);
+                world.newMap(new System.Collections.Generic.List<Scenery>());
+                for (int y = 300; y < Minor.worldHeight; y++)
+                    for (int x = 0; x < Minor.worldWidth; x++)
+                        if (world.getTile(x * World.tileSize, y * World.tileSize) == TILE_TYPE.EMPTY_UNKNOWN)
+                            pits++;
+            }));
+            Assert.True(pits > 0);
+        }
+
+        [Fact]
         public void LanternOilDrainsBelowGroundAndWithoutOilTheLightIsGone()
         {
             int oilOnGrass = 0, oilInMine = 0;

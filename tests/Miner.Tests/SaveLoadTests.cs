@@ -155,6 +155,12 @@ namespace Miner.Tests
 
             play = Play.RunFull(Play.ToMenu, OpenLoadMenu, "Down", "Enter", "wait 30");
             Assert.Contains("Game Loaded", play.Screen);
+
+            // The last save deleted (on the controller's Y), the choice moves up to the save left, which loads.
+            File.Copy(Slot(1), Slot(0), true);
+            play = Play.RunFull(Play.ToMenuWithPad, "Pad.DPadDown\nPad.A\nwait 90\nPad.DPadDown\nPad.Y\nwait 5\nPad.A\nwait 5\nPad.A\nwait 30");
+            Assert.False(File.Exists(Slot(1)));
+            Assert.Contains("Game Loaded", play.Screen);
         }
 
         [Fact]

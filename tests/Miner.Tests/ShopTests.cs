@@ -34,7 +34,7 @@ namespace Miner.Tests
                 "V\nwait 30\nLeft\nLeft\nwait 5\nLeft\nwait 5\nEnter\nwait 30\nEnter\nwait 30", // past the ore to the ladder
                 "V\nwait 30\nLeft\nwait 5\nEnter\nwait 30");               // the blueprint is refused
 
-            Assert.Contains("Jump Inventory Enter Store", play.Output);
+            Assert.Contains("Jump  Inventory  Enter Store", play.Output);
             Assert.Contains("Copper Ore\nValue: $70\n", play.Output);
             Assert.Contains("Can be sold at the store.", play.Output);
             Assert.Equal(Items.DrillSlow, play.Game.player.getCurrentDigItem().type);
@@ -125,6 +125,10 @@ namespace Miner.Tests
             Assert.Contains("Money: 840 Shop", play.Screen);
             Assert.Contains("There are no items to be sold.", play.Screen);
             Assert.Equal(1, Count(play.Game, Items.Ladder));
+
+            // Down held for a few frames turns the page once, when it is let go
+            play = Play.Run(AtShop, "C\nwait 30\nDown 2\nwait 5");
+            Assert.Contains("There are no items to be sold.", play.Screen);
         }
 
         [Fact]

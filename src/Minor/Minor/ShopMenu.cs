@@ -138,7 +138,7 @@ namespace Miner
 
 
                 // DOWN
-                if (this.game.keyTLHit || Keyboard.GetState().IsKeyDown(Keys.Down))
+                if (this.game.keyTLHit || (this.game.preferKeyboard && this.game.keyDownHit))
                 {
                     menuChoice--;
                     try
@@ -156,7 +156,7 @@ namespace Miner
                 }
 
                 // UP
-                if (this.game.keyTRHit || Keyboard.GetState().IsKeyDown(Keys.Up))
+                if (this.game.keyTRHit || (this.game.preferKeyboard && this.game.keyUpHit))
                 {
                     menuChoice++;
                     try
@@ -777,7 +777,7 @@ namespace Miner
 
                                 Rectangle imageRect = rect;
                                 float border = 8;
-                                imageRect.X += (int)(border * Minor.screenScale) + (int)xOffset;
+                                imageRect.X += (int)(border * Minor.screenScale);
                                 imageRect.Y += (int)(border * Minor.screenScale);
                                 imageRect.Width -= (int)(2f * border * Minor.screenScale);
                                 imageRect.Height -= (int)(2f * border * Minor.screenScale);
@@ -797,7 +797,7 @@ namespace Miner
 
                                     Rectangle insideRect = rect;
                                     border = 0;
-                                    insideRect.X -= (int)(border * Minor.screenScale) + (int)xOffset;
+                                    insideRect.X -= (int)(border * Minor.screenScale);
                                     insideRect.Y -= (int)(border * Minor.screenScale);
                                     insideRect.Width += (int)(2f * border * Minor.screenScale);
                                     insideRect.Height += (int)(2f * border * Minor.screenScale);
@@ -808,7 +808,7 @@ namespace Miner
                                 {
                                     string amount = shopItems[i].count.ToString(CultureInfo.InvariantCulture);
                                     spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], amount,
-                                        new Vector2(rect.X + xOffset, rect.Y), color1);
+                                        new Vector2(rect.X, rect.Y), color1);
                                 }
 
                                 rect.X += rect.Width;

@@ -301,7 +301,6 @@ namespace Miner
         }
         public bool playerElevatorCollision(Player player)
         {
-            player.controls[8] = false;
             if (playerCalling)
             {
                 if (player.position.Y + player.size.Y > elavator.position.Y)
@@ -399,6 +398,7 @@ namespace Miner
                             player.position.Y = (int)elavator.position.Y - (int)player.size.Y;
                             player.velocity.Y = elavator.getSpeed();
                         }
+                        player.controls[8] = false;
                         if (elavator.Speed != 0 || !playerOn)
                         {
                             player.position.X = elavator.position.X + elavator.size.X / 2 - player.size.X / 2;

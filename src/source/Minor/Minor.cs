@@ -2048,7 +2048,7 @@ namespace Miner
             if (player.position.X > worldWidth * World.tileSize)
             {
                 player.position.X -= (worldWidth - 1) * World.tileSize;
-                camera.X -= (worldWidth) * World.tileSize;
+                camera.X -= (worldWidth - 1) * World.tileSize;
 
             }
 
@@ -3092,7 +3092,7 @@ namespace Miner
                     }
 
                     string key = text.Substring(i, begin - i);
-                    i = begin + 1;
+                    i = begin;
 
                     dest.X = (int)position.X;
                     dest.Y = (int)position.Y;
@@ -3631,9 +3631,11 @@ namespace Miner
                 return false;
             }
 
+            StorageContainer container = null;
+            FileStream file = null;
             try
             {
-                StorageContainer container = device.OpenContainer("Minor");
+                container = device.OpenContainer("Minor");
 
                 string savePath = Path.Combine(container.Path, fileName);
                 // Open the file, creating it if necessary
@@ -3641,7 +3643,7 @@ namespace Miner
                 {
                     File.Delete(savePath);
                 }
-                FileStream file = File.Open(savePath, FileMode.Create, FileAccess.Write);
+                file = File.Open(savePath, FileMode.Create, FileAccess.Write);
 
 
                 file.Seek(0, System.IO.SeekOrigin.Begin);
@@ -3731,6 +3733,14 @@ namespace Miner
             }
             catch
             {
+                if (file != null)
+                {
+                    file.Close();
+                }
+                if (container != null)
+                {
+                    container.Dispose();
+                }
                 return false;
             }
             return true;
@@ -3767,14 +3777,16 @@ namespace Miner
                 belowMusicInstance = null;
             }
 
+            StorageContainer container = null;
+            FileStream file = null;
             try
             {
-                StorageContainer container = device.OpenContainer("Minor");
+                container = device.OpenContainer("Minor");
 
                 string savePath = Path.Combine(container.Path, fileName);
                 gameName = fileName;
 
-                FileStream file = File.Open(savePath, FileMode.Open, FileAccess.Read);
+                file = File.Open(savePath, FileMode.Open, FileAccess.Read);
                 file.Seek(0, System.IO.SeekOrigin.Begin);
 
                 BinaryReader reader = new BinaryReader(file);
@@ -3931,6 +3943,14 @@ namespace Miner
             }
             catch
             {
+                if (file != null)
+                {
+                    file.Close();
+                }
+                if (container != null)
+                {
+                    container.Dispose();
+                }
                 return false;
             }
 

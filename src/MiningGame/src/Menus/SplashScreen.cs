@@ -97,7 +97,7 @@ namespace Miner
             spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], "Press Start", new Vector2((game.getScreenWidth() / 2) - (64 * Minor.screenScale), game.getScreenHeight() * 0.65f), Color.Black);
             spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(14)], "Copyright   Alex Example & Sam Example   2009", new Vector2(game.getScreenWidth() * 0.10f, game.getScreenHeight() * 0.83f), new Color(0, 0, 0, 196));
 
-            spriteBatch.Draw(game.dark, new Rectangle(0, 0, game.getScreenWidth(), game.getScreenHeight()), new Color(255, 255, 255, (byte)(splashFade * 255)));
+            spriteBatch.Draw(game.dark, new Rectangle(0, 0, game.getScreenWidth(), game.getScreenHeight()), new Color(255, 255, 255, (byte)(System.Math.Max(0.0f, System.Math.Min(1.0f, splashFade)) * 255)));
             spriteBatch.End();
         }
 
