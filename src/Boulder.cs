@@ -67,9 +67,9 @@ namespace Miner
             bool collisionFlag = false;
             if (world.objectMapSolidOverlap(this) == true)
                 collisionFlag = true;
-            if (type == BoulderType.Ladder && world.objectMapOverlap(this, 22) == true)
+            if (type == BoulderType.Ladder && world.objectMapOverlap(this, (int)TILE_TYPE.LADDER) == true)
                 collisionFlag = true;
-            if (world.objectMapOverlap(this, 44) == true)
+            if (world.objectMapOverlap(this, (int)TILE_TYPE.TELEPORTER) == true)
                 collisionFlag = true;
                 
 

@@ -119,7 +119,7 @@ namespace Miner
         public static TileTypeData[] tileData;
         public static SpriteFont[] guiFonts = new SpriteFont[8];
         private SoundEffect aboveMusic;
-        private SoundEffect[] belowMusic = new SoundEffect[4];
+        private SoundEffect[] belowMusic = new SoundEffect[belowMusicCount];
         private const int belowMusicCount = 4;
         public SoundEffectInstance aboveMusicInstance = null;
         public SoundEffect finalMusic = null;
@@ -318,26 +318,26 @@ namespace Miner
             shaderRenderTarget = CloneRenderTarget(GraphicsDevice, 1);
             shaderTexture = new Texture2D(GraphicsDevice, shaderRenderTarget.Width, shaderRenderTarget.Height, 1, TextureUsage.None, shaderRenderTarget.Format);
 
-            buttonImages[0] = Content.Load<Texture2D>("Controller Buttons/bumper_left");
-            buttonImages[1] = Content.Load<Texture2D>("Controller Buttons/bumper_right");
-            buttonImages[2] = Content.Load<Texture2D>("Controller Buttons/button_a");
-            buttonImages[3] = Content.Load<Texture2D>("Controller Buttons/button_b");
+            buttonImages[(int)ControllerButtons.BumperLeft] = Content.Load<Texture2D>("Controller Buttons/bumper_left");
+            buttonImages[(int)ControllerButtons.BumperRight] = Content.Load<Texture2D>("Controller Buttons/bumper_right");
+            buttonImages[(int)ControllerButtons.ButtonA] = Content.Load<Texture2D>("Controller Buttons/button_a");
+            buttonImages[(int)ControllerButtons.ButtonB] = Content.Load<Texture2D>("Controller Buttons/button_b");
 
-            buttonImages[5] = Content.Load<Texture2D>("Controller Buttons/button_back");
-            buttonImages[4] = Content.Load<Texture2D>("Controller Buttons/button_start");
-            buttonImages[6] = Content.Load<Texture2D>("Controller Buttons/button_x");
-            buttonImages[7] = Content.Load<Texture2D>("Controller Buttons/button_y");
+            buttonImages[(int)ControllerButtons.ButtonBack] = Content.Load<Texture2D>("Controller Buttons/button_back");
+            buttonImages[(int)ControllerButtons.ButtonStart] = Content.Load<Texture2D>("Controller Buttons/button_start");
+            buttonImages[(int)ControllerButtons.ButtonX] = Content.Load<Texture2D>("Controller Buttons/button_x");
+            buttonImages[(int)ControllerButtons.ButtonY] = Content.Load<Texture2D>("Controller Buttons/button_y");
 
-            buttonImages[9] = Content.Load<Texture2D>("Controller Buttons/dpad_down");
-            buttonImages[10] = Content.Load<Texture2D>("Controller Buttons/dpad_left");
-            buttonImages[11] = Content.Load<Texture2D>("Controller Buttons/dpad_right");
-            buttonImages[8] = Content.Load<Texture2D>("Controller Buttons/dpad_up");
+            buttonImages[(int)ControllerButtons.DPadDown] = Content.Load<Texture2D>("Controller Buttons/dpad_down");
+            buttonImages[(int)ControllerButtons.DPadLeft] = Content.Load<Texture2D>("Controller Buttons/dpad_left");
+            buttonImages[(int)ControllerButtons.DPadRight] = Content.Load<Texture2D>("Controller Buttons/dpad_right");
+            buttonImages[(int)ControllerButtons.DPadUp] = Content.Load<Texture2D>("Controller Buttons/dpad_up");
 
-            buttonImages[12] = Content.Load<Texture2D>("Controller Buttons/stick_left");
-            buttonImages[13] = Content.Load<Texture2D>("Controller Buttons/stick_right");
+            buttonImages[(int)ControllerButtons.StickLeft] = Content.Load<Texture2D>("Controller Buttons/stick_left");
+            buttonImages[(int)ControllerButtons.StickRight] = Content.Load<Texture2D>("Controller Buttons/stick_right");
 
-            buttonImages[14] = Content.Load<Texture2D>("Controller Buttons/trigger_left");
-            buttonImages[15] = Content.Load<Texture2D>("Controller Buttons/trigger_right");
+            buttonImages[(int)ControllerButtons.TriggerLeft] = Content.Load<Texture2D>("Controller Buttons/trigger_left");
+            buttonImages[(int)ControllerButtons.TriggerRight] = Content.Load<Texture2D>("Controller Buttons/trigger_right");
 
             guiFonts[0] = Content.Load<SpriteFont>("fonts/GUI_10");
             guiFonts[1] = Content.Load<SpriteFont>("fonts/GUI_12");
@@ -352,9 +352,9 @@ namespace Miner
             World.LoadContent(Content);
             Item.LoadContent(Content);
             Rope.LoadContent(Content);
-            Boulder.textures[0] = Content.Load<Texture2D>("tiles/rock");
-            Boulder.textures[1] = Content.Load<Texture2D>("tiles/dirt_clump");
-            Boulder.textures[2] = Content.Load<Texture2D>("items/ladder");
+            Boulder.textures[(int)BoulderType.Rock] = Content.Load<Texture2D>("tiles/rock");
+            Boulder.textures[(int)BoulderType.Dirt] = Content.Load<Texture2D>("tiles/dirt_clump");
+            Boulder.textures[(int)BoulderType.Ladder] = Content.Load<Texture2D>("items/ladder");
 
             dark = Content.Load<Texture2D>("gui/tint");
             menuTexture = Content.Load<Texture2D>("gui/menu");
@@ -370,18 +370,18 @@ namespace Miner
             treeTrunk = Content.Load<Texture2D>("scenery/tree_stump");
             treeLeaves = Content.Load<Texture2D>("scenery/leaves");
 
-            sceneryTextures = new Texture2D[11];
-            sceneryTextures[3] = Content.Load<Texture2D>("scenery/cloud_light");
-            sceneryTextures[2] = Content.Load<Texture2D>("scenery/grass_long");
-            sceneryTextures[0] = Content.Load<Texture2D>("scenery/shop");
-            sceneryTextures[1] = Content.Load<Texture2D>("scenery/tree_stump");
-            sceneryTextures[4] = Content.Load<Texture2D>("scenery/savePoint");
-            sceneryTextures[5] = Content.Load<Texture2D>("scenery/steel");
-            sceneryTextures[6] = Content.Load<Texture2D>("scenery/glow");
-            sceneryTextures[7] = Content.Load<Texture2D>("scenery/cloud_dark");
-            sceneryTextures[8] = Content.Load<Texture2D>("scenery/crystal");
-            sceneryTextures[9] = Content.Load<Texture2D>("scenery/mountains");
-            sceneryTextures[10] = Content.Load<Texture2D>("scenery/hills");
+            sceneryTextures = new Texture2D[(int)SceneryType.Count];
+            sceneryTextures[(int)SceneryType.Cloud] = Content.Load<Texture2D>("scenery/cloud_light");
+            sceneryTextures[(int)SceneryType.Grass] = Content.Load<Texture2D>("scenery/grass_long");
+            sceneryTextures[(int)SceneryType.Shop] = Content.Load<Texture2D>("scenery/shop");
+            sceneryTextures[(int)SceneryType.Tree] = Content.Load<Texture2D>("scenery/tree_stump");
+            sceneryTextures[(int)SceneryType.SavePoint] = Content.Load<Texture2D>("scenery/savePoint");
+            sceneryTextures[(int)SceneryType.Steel] = Content.Load<Texture2D>("scenery/steel");
+            sceneryTextures[(int)SceneryType.Light] = Content.Load<Texture2D>("scenery/glow");
+            sceneryTextures[(int)SceneryType.Mist] = Content.Load<Texture2D>("scenery/cloud_dark");
+            sceneryTextures[(int)SceneryType.Crystal] = Content.Load<Texture2D>("scenery/crystal");
+            sceneryTextures[(int)SceneryType.Mountains] = Content.Load<Texture2D>("scenery/mountains");
+            sceneryTextures[(int)SceneryType.Hills] = Content.Load<Texture2D>("scenery/hills");
 
 
             swirlSprite = new Sprite();
@@ -669,7 +669,7 @@ namespace Miner
                 tmpScenery = new Scenery(SceneryType.Cloud, false);
                 tmpScenery.position.X = (float)(rnd.NextDouble() * World.tileSize * worldWidth * 2);
                 tmpScenery.position.Y = (float)(rnd.NextDouble() * earthTop * World.tileSize);
-                tmpScenery.position.Y -= (sceneryTextures[3].Height * Sprite.scale - 1);
+                tmpScenery.position.Y -= (sceneryTextures[(int)SceneryType.Cloud].Height * Sprite.scale - 1);
                 scenery.Add(tmpScenery);
             }
 
@@ -679,38 +679,38 @@ namespace Miner
             tmpScenery2 = new Scenery(SceneryType.Mountains, false);
             tmpScenery2.position.X = 0;
             tmpScenery2.position.Y = (earthTop + 1) * World.tileSize;
-            tmpScenery2.position.Y -= (sceneryTextures[9].Height * Sprite.scale * 0.5f - 1);
+            tmpScenery2.position.Y -= (sceneryTextures[(int)SceneryType.Mountains].Height * Sprite.scale * 0.5f - 1);
             scenery.Add(tmpScenery2);
 
             tmpScenery2 = new Scenery(SceneryType.Mountains, false);
             tmpScenery2.position.X = 845;
             tmpScenery2.position.Y = (earthTop + 1) * World.tileSize;
-            tmpScenery2.position.Y -= (sceneryTextures[9].Height * Sprite.scale * 0.5f - 1);
+            tmpScenery2.position.Y -= (sceneryTextures[(int)SceneryType.Mountains].Height * Sprite.scale * 0.5f - 1);
             scenery.Add(tmpScenery2);
 
             tmpScenery2 = new Scenery(SceneryType.Mountains, false);
             tmpScenery2.position.X = 1690;
             tmpScenery2.position.Y = (earthTop + 1) * World.tileSize;
-            tmpScenery2.position.Y -= (sceneryTextures[9].Height * Sprite.scale * 0.5f - 1);
+            tmpScenery2.position.Y -= (sceneryTextures[(int)SceneryType.Mountains].Height * Sprite.scale * 0.5f - 1);
             scenery.Add(tmpScenery2);
 
             Scenery tmpScenery3;
             tmpScenery3 = new Scenery(SceneryType.Hills, false);
             tmpScenery3.position.X = 0;
             tmpScenery3.position.Y = (earthTop + 1) * World.tileSize;
-            tmpScenery3.position.Y -= (sceneryTextures[10].Height * Sprite.scale * 0.5f - 1);
+            tmpScenery3.position.Y -= (sceneryTextures[(int)SceneryType.Hills].Height * Sprite.scale * 0.5f - 1);
             scenery.Add(tmpScenery3);
 
             tmpScenery3 = new Scenery(SceneryType.Hills, false);
             tmpScenery3.position.X = 845;
             tmpScenery3.position.Y = (earthTop + 1) * World.tileSize;
-            tmpScenery3.position.Y -= (sceneryTextures[10].Height * Sprite.scale * 0.5f - 1);
+            tmpScenery3.position.Y -= (sceneryTextures[(int)SceneryType.Hills].Height * Sprite.scale * 0.5f - 1);
             scenery.Add(tmpScenery3);
 
             tmpScenery3 = new Scenery(SceneryType.Hills, false);
             tmpScenery3.position.X = 1690;
             tmpScenery3.position.Y = (earthTop + 1) * World.tileSize;
-            tmpScenery3.position.Y -= (sceneryTextures[10].Height * Sprite.scale * 0.5f - 1);
+            tmpScenery3.position.Y -= (sceneryTextures[(int)SceneryType.Hills].Height * Sprite.scale * 0.5f - 1);
             scenery.Add(tmpScenery3);
 
             #endregion
@@ -718,12 +718,12 @@ namespace Miner
             Scenery tmpShop = new Scenery(SceneryType.Shop, false);
             tmpShop.position.X = 15 * World.tileSize;
             tmpShop.position.Y = (earthTop + 1) * World.tileSize;
-            tmpShop.position.Y -= (sceneryTextures[0].Height * Sprite.scale * 0.5f - 1);
+            tmpShop.position.Y -= (sceneryTextures[(int)SceneryType.Shop].Height * Sprite.scale * 0.5f - 1);
 
             Scenery tmpSavePoint = new Scenery(SceneryType.SavePoint, false);
             tmpSavePoint.position.X = 35 * World.tileSize;
             tmpSavePoint.position.Y = (earthTop + 1) * World.tileSize;
-            tmpSavePoint.position.Y -= (sceneryTextures[4].Height * Sprite.scale * 0.5f - 1);
+            tmpSavePoint.position.Y -= (sceneryTextures[(int)SceneryType.SavePoint].Height * Sprite.scale * 0.5f - 1);
 
 
             for (int i = 0; i < worldWidth / 3; i++) //Build some grass
@@ -736,7 +736,7 @@ namespace Miner
 
                 tmpScenery.position.X = (float)(rnd.NextDouble() * World.tileSize * worldWidth * 1);
                 tmpScenery.position.Y = (earthTop + 1) * World.tileSize;
-                tmpScenery.position.Y -= (sceneryTextures[2].Height * Sprite.scale - 1);
+                tmpScenery.position.Y -= (sceneryTextures[(int)SceneryType.Grass].Height * Sprite.scale - 1);
 
                 tmpScenery.position.Y += World.tileSize / 2;
 
@@ -1281,7 +1281,7 @@ namespace Miner
                 {
                     if (gameState == GameState.GameLoop || gameState == GameState.InventoryMenu || gameState == GameState.ShopMenu)
                     {
-                        for (int i = 0; i < 9; i++)
+                        for (int i = 0; i < (int)Controls.Count; i++)
                         {
                             player.controls[i] = false;
                         }
@@ -1295,7 +1295,7 @@ namespace Miner
                             }
                             else
                             {
-                                player.controls[0] = true;
+                                player.controls[(int)Controls.Up] = true;
                             }
 
                             if (gamePad.DPad.Down != ButtonState.Pressed && gamePad.ThumbSticks.Left.Y >= -directionHeldMin && gamePad.ThumbSticks.Right.Y >= -directionHeldMin)
@@ -1303,10 +1303,10 @@ namespace Miner
                             }
                             else
                             {
-                                player.controls[1] = true;
+                                player.controls[(int)Controls.Down] = true;
                             }
 
-                            if (player.controls[0] == true || player.controls[1] == true)
+                            if (player.controls[(int)Controls.Up] == true || player.controls[(int)Controls.Down] == true)
                             {
                                 directionHeldMin = 0.40f;
                             }
@@ -1325,7 +1325,7 @@ namespace Miner
                                 {
                                     player.horizontalAmount = 1;
                                 }
-                                player.controls[2] = true;
+                                player.controls[(int)Controls.Left] = true;
                             }
                             if (gamePad.DPad.Right != ButtonState.Pressed && gamePad.ThumbSticks.Left.X <= directionHeldMin)
                             {
@@ -1341,12 +1341,12 @@ namespace Miner
                                 {
                                     player.horizontalAmount = 1;
                                 }
-                                player.controls[3] = true;
+                                player.controls[(int)Controls.Right] = true;
                             }
 
                             if (gamePad.Buttons.A == ButtonState.Pressed)
                             {
-                                player.controls[4] = true;
+                                player.controls[(int)Controls.Jump] = true;
                             }
 
                             if (gamePad.Buttons.X == ButtonState.Pressed)
@@ -1355,20 +1355,20 @@ namespace Miner
                                 {
                                     if (player.isOverSavePoint == false)
                                     {
-                                        player.controls[5] = true;
+                                        player.controls[(int)Controls.Drill] = true;
                                     }
                                 }
                             }
 
-                            player.controls[8] = false;
+                            player.controls[(int)Controls.StopElevator] = false;
                             if (gamePad.Buttons.LeftShoulder == ButtonState.Pressed)
                             {
-                                player.controls[8] = true;
+                                player.controls[(int)Controls.StopElevator] = true;
                             }
 
                             if (keyBHit == true)
                             {
-                                player.controls[6] = true;
+                                player.controls[(int)Controls.Use] = true;
                             }
                         }
                         else
@@ -1377,47 +1377,47 @@ namespace Miner
 
                             if (keys.IsKeyDown(Keys.Left))
                             {
-                                player.controls[2] = true;
+                                player.controls[(int)Controls.Left] = true;
                             }
 
                             if (keys.IsKeyDown(Keys.Right))
                             {
-                                player.controls[3] = true;
+                                player.controls[(int)Controls.Right] = true;
                             }
 
                             if (keys.IsKeyDown(Keys.Up))
                             {
-                                player.controls[0] = true;
+                                player.controls[(int)Controls.Up] = true;
                             }
 
                             if (keys.IsKeyDown(Keys.Down))
                             {
-                                player.controls[1] = true;
+                                player.controls[(int)Controls.Down] = true;
                             }
 
                             if (keys.IsKeyDown(Keys.Z))
                             {
-                                player.controls[4] = true;
+                                player.controls[(int)Controls.Jump] = true;
                             }
 
                             if (keys.IsKeyDown(Keys.X))
                             {
                                 if (player.isOverShop == false && player.isOverSavePoint == false && player.TouchingTeleporter == false)
                                 {
-                                    player.controls[5] = true;
+                                    player.controls[(int)Controls.Drill] = true;
                                 }
                             }
 
                             if (keyBHit == true)
                             {
-                                player.controls[6] = true;
+                                player.controls[(int)Controls.Use] = true;
                             }
                         }
 
-                        player.controls[7] = false;
+                        player.controls[(int)Controls.Inventory] = false;
                         if (keyInventoryHit == true)
                         {
-                            player.controls[7] = true;
+                            player.controls[(int)Controls.Inventory] = true;
                         }
                     }
                 }
@@ -1928,9 +1928,9 @@ namespace Miner
 
             if (gameState != GameState.InventoryMenu)
             {
-                if (player.controls[7])
+                if (player.controls[(int)Controls.Inventory])
                 {
-                    player.controls[7] = false;
+                    player.controls[(int)Controls.Inventory] = false;
                     setGameState(GameState.InventoryMenu);
                 }
             }
@@ -2120,11 +2120,11 @@ namespace Miner
 
                                     if (canGetDrill == false)
                                     {
-                                        totalMoneyOnPlayer += world.getTotalResourceValue(earthTop, 250);
+                                        totalMoneyOnPlayer += world.getTotalResourceValue(earthTop, World.barrier1Depth);
                                     }
                                     else if (alreadyHasDrill == false)
                                     {
-                                        totalMoneyOnPlayer += world.getTotalResourceValue(250, 600);
+                                        totalMoneyOnPlayer += world.getTotalResourceValue(World.barrier1Depth, World.barrier2Depth);
                                     }
                                     if (canGetDrill == false)
                                     {
@@ -3100,82 +3100,82 @@ namespace Miner
                     if (key.CompareTo("bl") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[0], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.BumperLeft], dest, Color.White);
                     }
                     else if (key.CompareTo("br") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[1], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.BumperRight], dest, Color.White);
                     }
                     else if (key.CompareTo("back") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[5], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.ButtonBack], dest, Color.White);
                     }
                     else if (key.CompareTo("a") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[2], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.ButtonA], dest, Color.White);
                     }
                     else if (key.CompareTo("b") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[3], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.ButtonB], dest, Color.White);
                     }
                     else if (key.CompareTo("x") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[6], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.ButtonX], dest, Color.White);
                     }
                     else if (key.CompareTo("y") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[7], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.ButtonY], dest, Color.White);
                     }
                     else if (key.CompareTo("start") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[4], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.ButtonStart], dest, Color.White);
                     }
                     else if (key.CompareTo("ddown") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[9], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.DPadDown], dest, Color.White);
                     }
                     else if (key.CompareTo("dleft") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[10], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.DPadLeft], dest, Color.White);
                     }
                     else if (key.CompareTo("dright") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[11], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.DPadRight], dest, Color.White);
                     }
                     else if (key.CompareTo("dup") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[8], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.DPadUp], dest, Color.White);
                     }
                     else if (key.CompareTo("sl") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[12], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.StickLeft], dest, Color.White);
                     }
                     else if (key.CompareTo("sr") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[13], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.StickRight], dest, Color.White);
                     }
                     else if (key.CompareTo("tl") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[14], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.TriggerLeft], dest, Color.White);
                     }
                     else if (key.CompareTo("tr") == 0)
                     {
                         dest.X = (int)position.X;
-                        spriteBatch.Draw(buttonImages[15], dest, Color.White);
+                        spriteBatch.Draw(buttonImages[(int)ControllerButtons.TriggerRight], dest, Color.White);
                     }
                     else
                     {
@@ -3202,7 +3202,7 @@ namespace Miner
         public void setTileProperties()
         {
             Color blueprintParticleColor = new Color(106, 53, 0, 255);
-            tileData = new TileTypeData[45];
+            tileData = new TileTypeData[(int)TILE_TYPE.Count];
             TILE_TYPE loc;
             Int32 count = 0;
 
@@ -3614,7 +3614,7 @@ namespace Miner
             tileData[(int)loc].isDrillable = false;
             count++;
 
-            if (count != 45)
+            if (count != (int)TILE_TYPE.Count)
             {
                 throw new Exception("Tile not defined above.");
             }

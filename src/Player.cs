@@ -204,7 +204,7 @@ namespace Miner
             grabHookCoolDown = 0;
             usingJackHammer = false;//Is set to true during update if they are using it (Controls are held and press and player is moving
             collectedItems = new List<Items>();
-            controls = new bool[9] { false, false, false, false, false, false, false, false,false};
+            controls = new bool[(int)Controls.Count];
 
             size.X = World.tileSize - (int)(8 * Minor.gameScale);
             size.Y = World.tileSize - (int)(8 * Minor.gameScale);
@@ -588,13 +588,13 @@ namespace Miner
 
                 if (item.type == Items.FuelRefill)
                 {
-                    fuel += 5000;
+                    fuel += Item.fuelRefillAmount;
                     if (fuel > fuelMaximum)
                         fuel = fuelMaximum;
                 }
                 else if (item.type == Items.OilRefill)
                 {
-                    lanternOil += 120000;
+                    lanternOil += Item.oilRefillAmount;
                     if (lanternOil > lanternOilMaximum)
                         lanternOil = lanternOilMaximum;
                 }
@@ -854,7 +854,7 @@ namespace Miner
             }
 
             touchingTeleporter = false;
-            if(world.objectMapOverlap(this,44))
+            if(world.objectMapOverlap(this, (int)TILE_TYPE.TELEPORTER))
             {
                 touchingTeleporter = true;
             }
@@ -862,7 +862,7 @@ namespace Miner
             grabHook.world = world;
             
             //Lantern Oil
-            if (world.objectMapOverlap(this, 1))
+            if (world.objectMapOverlap(this, (int)TILE_TYPE.EMPTY))
                 lanternOil -= deltaMS;
             if (lanternOil < 0)
                 lanternOil = 0;
@@ -874,7 +874,7 @@ namespace Miner
             if (velocity.Y * deltaTime > World.tileSize)
                 velocity.Y = World.tileSize / deltaTime;
 
-            if (world.mapCollision((int)position.X + World.tileSize/2, (int)position.Y, (int)size.X-World.tileSize, (int)size.Y, 22) && velocity.Y <= maxFallSpeed)
+            if (world.mapCollision((int)position.X + World.tileSize/2, (int)position.Y, (int)size.X-World.tileSize, (int)size.Y, (int)TILE_TYPE.LADDER) && velocity.Y <= maxFallSpeed)
             {
                 onLadder = true;
                 touchingFloor = true;
@@ -885,13 +885,13 @@ namespace Miner
                 if (velocity.Y > 0)
                     velocity.Y = 0;
 
-                if (controls[0])
+                if (controls[(int)Controls.Up])
                 {
                     velocity.Y = -100 * Minor.gameScale;
                     lastDirection = DIRECTIONS_4.UP;
                     movingLadder = true;
                 }
-                if (controls[1])
+                if (controls[(int)Controls.Down])
                 {
                     velocity.Y = 150 * Minor.gameScale;
                     lastDirection = DIRECTIONS_4.DOWN;
@@ -907,11 +907,11 @@ namespace Miner
             }
             else
             {
-                if (controls[0])
+                if (controls[(int)Controls.Up])
                 {
                     lastDirection = DIRECTIONS_4.UP;
                 }
-                if (controls[1])
+                if (controls[(int)Controls.Down])
                 {
                     lastDirection = DIRECTIONS_4.DOWN;
                 }
@@ -919,14 +919,14 @@ namespace Miner
             }
 
             //if neither right or left button is pressed decrease horizontal velocity
-            if (!controls[2] && !controls[3])
+            if (!controls[(int)Controls.Left] && !controls[(int)Controls.Right])
                 velocity.X *= 0.88f;
 
             bool movingRunning = false;
             {
-                if (!controls[2] || !controls[3])
+                if (!controls[(int)Controls.Left] || !controls[(int)Controls.Right])
                 {
-                    if (controls[2])
+                    if (controls[(int)Controls.Left])
                     {
                         velocity.X -= moveAccelerate * deltaTime * horizontalAmount;
                         movingRunning = true;
@@ -935,7 +935,7 @@ namespace Miner
                         lastXDirection = -1;
                         lastDirection = DIRECTIONS_4.LEFT;
                     }
-                    if (controls[3])
+                    if (controls[(int)Controls.Right])
                     {
                         velocity.X += moveAccelerate * deltaTime * horizontalAmount;
                         movingRunning = true;
@@ -1002,7 +1002,7 @@ namespace Miner
             if (touchRope)
                 onLadder = false;
 
-            if (controls[4] && touchingFloor && !onLadder && !isJumping && velocity.Y != -120 * Minor.gameScale && velocity.Y != 300 * Minor.gameScale
+            if (controls[(int)Controls.Jump] && touchingFloor && !onLadder && !isJumping && velocity.Y != -120 * Minor.gameScale && velocity.Y != 300 * Minor.gameScale
                 && !playerSprite.isAnimPlaying(grabhookAnim))
             {
                 playerSprite.play(jumpAnim);
@@ -1022,7 +1022,7 @@ namespace Miner
                 {
                 }
             }
-            if (!controls[4])
+            if (!controls[(int)Controls.Jump])
                 isJumping = false;
 
             if (playerSprite.isAnimOver() && playerSprite.isAnimPlaying(pickAnim) && usingPick <= 0 && 
@@ -1035,7 +1035,7 @@ namespace Miner
                 playerSprite.play(runAnim);
                 pickAxeSprite.play(null);
             }
-            if (!controls[5])
+            if (!controls[(int)Controls.Drill])
             {
                 if (jackHammerSoundInstance != null)
                 {
@@ -1063,7 +1063,7 @@ namespace Miner
 
             if (currentDigItem > -1 && currentDigItem < items.Count)
             {
-                if (controls[5] && usingPick <= 0 && !playerSprite.isAnimPlaying(pickAnim) &&
+                if (controls[(int)Controls.Drill] && usingPick <= 0 && !playerSprite.isAnimPlaying(pickAnim) &&
                     items[currentDigItem].itemType == ItemType.PickAxe)
                 {
                     {
@@ -1093,7 +1093,7 @@ namespace Miner
                 {
                     if (fuel < 0)
                         fuel = 0;
-                    if (controls[5])
+                    if (controls[(int)Controls.Drill])
                     {
                         if (touchingFloor || onLadder || playerSprite.isAnimPlaying(grabhookAnim))
                         {
@@ -1141,7 +1141,7 @@ namespace Miner
                     if ((touchingFloor || onLadder) && (!touchRope && (int)position.Y > World.tileSize * (Minor.earthTop + 1)))
                     {
                         currentItemUsable = true;
-                        if (controls[6])
+                        if (controls[(int)Controls.Use])
                         {
                             if (world.ladder((int)position.X + (int)size.X / 2, (int)position.Y + (int)size.Y / 2, deltaTime))
                             {
@@ -1163,10 +1163,10 @@ namespace Miner
                         && position.Y < (Minor.worldHeight - 400) * World.tileSize)
                     {
                         currentItemUsable = true;
-                        if (controls[6])
+                        if (controls[(int)Controls.Use])
                         {
-                            if (world.mapCollision((int)position.X + (int)size.X / 2, (int)position.Y + (int)size.Y / 2,2,2,1) ||
-                                world.mapCollision((int)position.X + (int)size.X / 2, (int)position.Y + (int)size.Y / 2,2,2,0))
+                            if (world.mapCollision((int)position.X + (int)size.X / 2, (int)position.Y + (int)size.Y / 2,2,2,(int)TILE_TYPE.EMPTY) ||
+                                world.mapCollision((int)position.X + (int)size.X / 2, (int)position.Y + (int)size.Y / 2,2,2,(int)TILE_TYPE.SKY))
                             {
                                 addRope = true;
                                 addRopeLength = Item.getElevatorLength(items[currentItem].type);
@@ -1187,7 +1187,7 @@ namespace Miner
                     if (touchingFloor && !touchRope && (int)position.Y > World.tileSize * (Minor.earthTop + 1))
                     {
                         currentItemUsable = true;
-                        if (controls[6])
+                        if (controls[(int)Controls.Use])
                         {
                             int length = Item.getGrabHookLength(items[currentItem].type);
                             grabHook.setMaxLength(length);
@@ -1200,7 +1200,7 @@ namespace Miner
                     if ((int)position.Y > World.tileSize * (Minor.earthTop + 1))
                     {
                         currentItemUsable = true;
-                        if (controls[6])
+                        if (controls[(int)Controls.Use])
                         {
                             teleport();
                         }
@@ -1253,9 +1253,9 @@ namespace Miner
             }
 
             scramblingUp = false;
-            if (controls[2] || controls[3])//If not moving don't want this happening
+            if (controls[(int)Controls.Left] || controls[(int)Controls.Right])//If not moving don't want this happening
             {
-                if (!controls[1] && !vsBefore_isFalling && !controls[5] 
+                if (!controls[(int)Controls.Down] && !vsBefore_isFalling && !controls[(int)Controls.Drill] 
                     && !playerSprite.isAnimPlaying(pickAnim))
                 {
                     int checkTileX = 0;
@@ -1275,7 +1275,7 @@ namespace Miner
                     checkTileY *= World.tileSize;
 
                     //No tiles collide with -width to width*2 widths two make sure the player is not standing there
-                    if (!controls[5] && !world.mapSolidCollision(checkTileX, checkTileY - World.tileSize, World.tileSize, World.tileSize)
+                    if (!controls[(int)Controls.Drill] && !world.mapSolidCollision(checkTileX, checkTileY - World.tileSize, World.tileSize, World.tileSize)
                         && world.mapSolidCollision(checkTileX, checkTileY, World.tileSize, World.tileSize))
                     {
                         checkTileX = ((int)position.X + (int)(size.X / 2)) / World.tileSize;
@@ -1629,7 +1629,7 @@ namespace Miner
                     spriteBatch.Draw(pickImage, pickPosition, pickFrameState, Color.White, rotateChange, origin, sprite_effect, 0);
                 }
 
-                if (controls[5])
+                if (controls[(int)Controls.Drill])
                 {
                     Rect.X += (int)(size.X / 2);
                     Rect.Y += (int)(size.Y / 2);

@@ -144,7 +144,7 @@ namespace Miner
             int yPos = topY;
             while (depth < -0.5f)
             {
-                if (world.mapSolidCollision(getTopX(), yPos * World.tileSize + World.tileSize / 2, 2, 2) || world.mapCollision(getTopX(), yPos * World.tileSize + World.tileSize / 2, 2, 2, 22))
+                if (world.mapSolidCollision(getTopX(), yPos * World.tileSize + World.tileSize / 2, 2, 2) || world.mapCollision(getTopX(), yPos * World.tileSize + World.tileSize / 2, 2, 2, (int)TILE_TYPE.LADDER))
                 {
                     //When this happens then there is already something there blocking the rope
                     depth = (yPos - topY - 1) * World.tileSize;
@@ -182,7 +182,7 @@ namespace Miner
                     if (theTile != TILE_TYPE.BLUE_PRINT_1_1 && theTile != TILE_TYPE.BLUE_PRINT_1_2 && theTile != TILE_TYPE.BLUE_PRINT_1_3 && theTile != TILE_TYPE.BLUE_PRINT_1_4 && theTile != TILE_TYPE.BLUE_PRINT_1_5 &&
                         theTile != TILE_TYPE.BLUE_PRINT_2_1 && theTile != TILE_TYPE.BLUE_PRINT_2_2 && theTile != TILE_TYPE.BLUE_PRINT_2_3 && theTile != TILE_TYPE.BLUE_PRINT_2_4 && theTile != TILE_TYPE.BLUE_PRINT_2_5 && theTile != TILE_TYPE.TELEPORTER)
                     {
-                        world.dig(getTopX(), newY, 0.016f * Minor.tileData[2].maxDamage * 2, true);
+                        world.dig(getTopX(), newY, 0.016f * Minor.tileData[(int)TILE_TYPE.DIRT_WEAK].maxDamage * 2, true);
                     }
                 }
             }
@@ -364,7 +364,7 @@ namespace Miner
                     }
                     else
                     {
-                        if (player.controls[8])
+                        if (player.controls[(int)Controls.StopElevator])
                         {
                             waiting = true;
                             currentWaitingTime = 1;
@@ -372,7 +372,7 @@ namespace Miner
 
                         onTop = true;
                         //if player wants to come down then collision detection will have to be done again for it the player is on the the ledge. 
-                        if (player.controls[8])
+                        if (player.controls[(int)Controls.StopElevator])
                         {
                             elementRect = new Rectangle((int)elavator.position.X, (int)elavator.position.Y + 1, (int)elavator.size.X, (int)elavator.size.Y + World.tileSize / 3);
                             if (player.ScramblingUp == true)
@@ -398,7 +398,7 @@ namespace Miner
                             player.position.Y = (int)elavator.position.Y - (int)player.size.Y;
                             player.velocity.Y = elavator.getSpeed();
                         }
-                        player.controls[8] = false;
+                        player.controls[(int)Controls.StopElevator] = false;
                         if (elavator.Speed != 0 || !playerOn)
                         {
                             player.position.X = elavator.position.X + elavator.size.X / 2 - player.size.X / 2;

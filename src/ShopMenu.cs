@@ -244,7 +244,7 @@ namespace Miner
                             }
                         }
 
-                        if (this.game.player.controls[5] == true || state.Buttons.X == ButtonState.Pressed)
+                        if (this.game.player.controls[(int)Controls.Drill] == true || state.Buttons.X == ButtonState.Pressed)
                         {
                             bool found2 = false;
 
@@ -625,7 +625,7 @@ namespace Miner
                     refillAmount = 0;
                     if (shopItems[menuSubChoice].type == Items.OilRefill)
                     {
-                        conversionCoefficient = 120000.0f / shopItems[menuSubChoice].value;
+                        conversionCoefficient = (float)Item.oilRefillAmount / shopItems[menuSubChoice].value;
                         refillAmount = this.game.player.getMoney();
 
                         if (refillAmount * conversionCoefficient + this.game.player.getLanternOilAmount() > this.game.player.getLanternOilMaximum())
@@ -634,7 +634,7 @@ namespace Miner
                         }
                     } else if (shopItems[menuSubChoice].type == Items.FuelRefill)
                     {
-                        conversionCoefficient = 5000.0f / shopItems[menuSubChoice].value;
+                        conversionCoefficient = (float)Item.fuelRefillAmount / shopItems[menuSubChoice].value;
                         refillAmount = this.game.player.getMoney();
 
                         if (refillAmount * conversionCoefficient + this.game.player.getFuelAmount() > this.game.player.getFuelMaximum())

@@ -98,7 +98,7 @@ namespace Miner
 				{
 					if (blueprintLayer == 1)
 					{
-						if (x >= 2 && x < Minor.worldWidth - 2 && y < barrier1Depth)
+						if (x >= mapBorderSize && x < Minor.worldWidth - mapBorderSize && y < barrier1Depth)
 						{
 							if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_1_1)
 							{
@@ -124,7 +124,7 @@ namespace Miner
 					}
 					else if (blueprintLayer == 2)
 					{
-						if (x >= 2 && x < Minor.worldWidth - 2 && y > barrier1Depth && y < barrier2Depth)
+						if (x >= mapBorderSize && x < Minor.worldWidth - mapBorderSize && y > barrier1Depth && y < barrier2Depth)
 						{
 							if (tiles[tileIndex(x, y)].type == (byte)TILE_TYPE.BLUE_PRINT_2_5)
 							{
@@ -290,7 +290,7 @@ namespace Miner
 						Minor.lanternsDist[9] = tileSize * 5;
 						fixBluePrintFromEdges(x, y, 9);
 					}
-					if (x < 2 || x >= mapWidth - 2) {
+					if (x < mapBorderSize || x >= mapWidth - mapBorderSize) {
 						tiles[tileIndex(x, y)].type = (byte)TILE_TYPE.ROCK;	
 					}
 				}
@@ -435,7 +435,7 @@ namespace Miner
 			tileTextures[(int)TILE_TYPE.TELEPORTER] = Content.Load<Texture2D>("scenery/teleporter");
 			
 			// check all textures loaded
-			for (int i = 0; i < 45; i++) {
+			for (int i = 0; i < (int)TILE_TYPE.Count; i++) {
 				if (tileTextures[i] == null)
 				{
 					throw new Exception("Texture has not been given.");
@@ -464,14 +464,14 @@ namespace Miner
 
 
 
-			World.dirtEdgeTextures[6] = Content.Load<Texture2D>("tiles/dirt_weak_trconcave");
-			World.dirtEdgeTextures[5] = Content.Load<Texture2D>("tiles/dirt_weak_tlconcave");
-			World.dirtEdgeTextures[8] = Content.Load<Texture2D>("tiles/dirt_weak_brconcave");
-			World.dirtEdgeTextures[7] = Content.Load<Texture2D>("tiles/dirt_weak_blconcave");
-			World.dirtEdgeTextures[2] = Content.Load<Texture2D>("tiles/dirt_weak_trconvex");
-			World.dirtEdgeTextures[1] = Content.Load<Texture2D>("tiles/dirt_weak_tlconvex");
-			World.dirtEdgeTextures[4] = Content.Load<Texture2D>("tiles/dirt_weak_brconvex");
-			World.dirtEdgeTextures[3] = Content.Load<Texture2D>("tiles/dirt_weak_blconvex");
+			World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONCAVE_TOP_RIGHT] = Content.Load<Texture2D>("tiles/dirt_weak_trconcave");
+			World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONCAVE_TOP_LEFT] = Content.Load<Texture2D>("tiles/dirt_weak_tlconcave");
+			World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONCAVE_BOTTOM_RIGHT] = Content.Load<Texture2D>("tiles/dirt_weak_brconcave");
+			World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONCAVE_BOTTOM_LEFT] = Content.Load<Texture2D>("tiles/dirt_weak_blconcave");
+			World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONVEX_TOP_RIGHT] = Content.Load<Texture2D>("tiles/dirt_weak_trconvex");
+			World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONVEX_TOP_LEFT] = Content.Load<Texture2D>("tiles/dirt_weak_tlconvex");
+			World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONVEX_BOTTOM_RIGHT] = Content.Load<Texture2D>("tiles/dirt_weak_brconvex");
+			World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONVEX_BOTTOM_LEFT] = Content.Load<Texture2D>("tiles/dirt_weak_blconvex");
 
 
 			damageTexture = Content.Load<Texture2D>("tiles/damage");
@@ -509,7 +509,7 @@ namespace Miner
 			for (int x = 0; x < mapWidth; x++) {
 				for (int y = top; y <= bottom; y++) {
 					int type = tiles[x + y * mapWidth].type;
-					if ((int)Minor.tileData[type].itemGiven != 0 && Minor.tileData[type].itemGiven != Items.Count) {
+					if (Minor.tileData[type].itemGiven != Items.None && Minor.tileData[type].itemGiven != Items.Count) {
 						Item item = new Item(Minor.tileData[type].itemGiven);
 						tempValue += item.value / 2;
 					}
@@ -549,31 +549,31 @@ namespace Miner
 				// single edge piece
 				if (!isTileFilled(x, y)) {
 					if (isTileFilled(x, y - 1) && isTileFilled(x - 1, y)) {
-						tiles[index].edges |= 16;
+						tiles[index].edges |= (byte)DIRT_EDGES.DE_CONCAVE_TOP_LEFT;
 					}
 					if (isTileFilled(x, y + 1) && isTileFilled(x - 1, y)) {
-						tiles[index].edges |= 64;
+						tiles[index].edges |= (byte)DIRT_EDGES.DE_CONCAVE_BOTTOM_LEFT;
 					}
 					if (isTileFilled(x, y + 1) && isTileFilled(x + 1, y)) {
-						tiles[index].edges |= 128;
+						tiles[index].edges |= (byte)DIRT_EDGES.DE_CONCAVE_BOTTOM_RIGHT;
 					}
 					if (isTileFilled(x, y - 1) && isTileFilled(x + 1, y)) {
-						tiles[index].edges |= 32;
+						tiles[index].edges |= (byte)DIRT_EDGES.DE_CONCAVE_TOP_RIGHT;
 					}
 				}
 				else {
 
 					if (!isTileFilled(x, y - 1) && !isTileFilled(x - 1, y) && !isTileFilled(x - 1, y - 1)) {
-						tiles[index].edges |= 1;
+						tiles[index].edges |= (byte)DIRT_EDGES.DE_CONVEX_TOP_LEFT;
 					}
 					if (!isTileFilled(x, y + 1) && !isTileFilled(x - 1, y) && !isTileFilled(x - 1, y + 1)) {
-						tiles[index].edges |= 4;
+						tiles[index].edges |= (byte)DIRT_EDGES.DE_CONVEX_BOTTOM_LEFT;
 					}
 					if (!isTileFilled(x, y + 1) && !isTileFilled(x + 1, y) && !isTileFilled(x + 1, y + 1)) {
-						tiles[index].edges |= 8;
+						tiles[index].edges |= (byte)DIRT_EDGES.DE_CONVEX_BOTTOM_RIGHT;
 					}
 					if (!isTileFilled(x, y - 1) && !isTileFilled(x + 1, y) && !isTileFilled(x + 1, y - 1)) {
-						tiles[index].edges |= 2;
+						tiles[index].edges |= (byte)DIRT_EDGES.DE_CONVEX_TOP_RIGHT;
 					}
 				}
 			}
@@ -595,32 +595,32 @@ namespace Miner
 						// single edge piece
 						if (!isTileFilled(modx1, y1)) {
 							if (isTileFilled(modx1, y1 - 1) && isTileFilled(modx1 - 1, y1)) {
-								tiles[index].edges |= 16;
+								tiles[index].edges |= (byte)DIRT_EDGES.DE_CONCAVE_TOP_LEFT;
 							}
 							if (isTileFilled(modx1, y1 + 1) && isTileFilled(modx1 - 1, y1)) {
-								tiles[index].edges |= 64;
+								tiles[index].edges |= (byte)DIRT_EDGES.DE_CONCAVE_BOTTOM_LEFT;
 							}
 							if (isTileFilled(modx1, y1 + 1) && isTileFilled(modx1 + 1, y1)) {
-								tiles[index].edges |= 128;
+								tiles[index].edges |= (byte)DIRT_EDGES.DE_CONCAVE_BOTTOM_RIGHT;
 							}
 							if (isTileFilled(modx1, y1 - 1) && isTileFilled(modx1 + 1, y1)) {
-								tiles[index].edges |= 32;
+								tiles[index].edges |= (byte)DIRT_EDGES.DE_CONCAVE_TOP_RIGHT;
 							}
 
 							tiles[index].edges = (byte)(tiles[index].edges);
 						} else {
 
 							if (!isTileFilled(modx1, y1 - 1) && !isTileFilled(modx1 - 1, y1) && !isTileFilled(modx1 - 1, y1 - 1)) {
-								tiles[index].edges |= 1;
+								tiles[index].edges |= (byte)DIRT_EDGES.DE_CONVEX_TOP_LEFT;
 							}
 							if (!isTileFilled(modx1, y1 + 1) && !isTileFilled(modx1 - 1, y1) && !isTileFilled(modx1 - 1, y1 + 1)) {
-								tiles[index].edges |= 4;
+								tiles[index].edges |= (byte)DIRT_EDGES.DE_CONVEX_BOTTOM_LEFT;
 							}
 							if (!isTileFilled(modx1, y1 + 1) && !isTileFilled(modx1 + 1, y1) && !isTileFilled(modx1 + 1, y1 + 1)) {
-								tiles[index].edges |= 8;
+								tiles[index].edges |= (byte)DIRT_EDGES.DE_CONVEX_BOTTOM_RIGHT;
 							}
 							if (!isTileFilled(modx1, y1 - 1) && !isTileFilled(modx1 + 1, y1) && !isTileFilled(modx1 + 1, y1 - 1)) {
-								tiles[index].edges |= 2;
+								tiles[index].edges |= (byte)DIRT_EDGES.DE_CONVEX_TOP_RIGHT;
 							}
 						}
 					}
@@ -712,51 +712,51 @@ namespace Miner
 							if (tiles[index].edges != 0) {
 								int edges;
 								if (!isTileFilled(sX, sY)) {
-									edges = tiles[index].edges & 32;
+									edges = tiles[index].edges & (int)DIRT_EDGES.DE_CONCAVE_TOP_RIGHT;
 									if (edges > 0) {
-										spriteBatch.Draw(World.dirtEdgeTextures[6], rect, colour);
+										spriteBatch.Draw(World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONCAVE_TOP_RIGHT], rect, colour);
 									} else {
 										spriteBatch.Draw(World.dirtFilledTextures[0], rect, colour);
 									}
 									// tl edge
-									edges = tiles[index].edges & 16;
+									edges = tiles[index].edges & (int)DIRT_EDGES.DE_CONCAVE_TOP_LEFT;
 									if (edges > 0) {
-										spriteBatch.Draw(World.dirtEdgeTextures[5], rect, colour);
+										spriteBatch.Draw(World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONCAVE_TOP_LEFT], rect, colour);
 									} else {
 										spriteBatch.Draw(World.dirtFilledTextures[1], rect, colour);
 									}
 									// bl edge
-									edges = tiles[index].edges & 64;
+									edges = tiles[index].edges & (int)DIRT_EDGES.DE_CONCAVE_BOTTOM_LEFT;
 									if (edges > 0) {
-										spriteBatch.Draw(World.dirtEdgeTextures[7], rect, colour);
+										spriteBatch.Draw(World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONCAVE_BOTTOM_LEFT], rect, colour);
 									} else {
 										spriteBatch.Draw(World.dirtFilledTextures[3], rect, colour);
 									}
 									// br edge
-									edges = tiles[index].edges & 128;
+									edges = tiles[index].edges & (int)DIRT_EDGES.DE_CONCAVE_BOTTOM_RIGHT;
 									if (edges > 0) {
-										spriteBatch.Draw(World.dirtEdgeTextures[8], rect, colour);
+										spriteBatch.Draw(World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONCAVE_BOTTOM_RIGHT], rect, colour);
 									} else {
 										spriteBatch.Draw(World.dirtFilledTextures[2], rect, colour);
 									}
 								} else {
 									// tr edge
-									edges = tiles[index].edges & 2;
+									edges = tiles[index].edges & (int)DIRT_EDGES.DE_CONVEX_TOP_RIGHT;
 									if (edges > 0) {
-										spriteBatch.Draw(World.dirtEdgeTextures[2], rect, colour);
+										spriteBatch.Draw(World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONVEX_TOP_RIGHT], rect, colour);
 									}
-									edges = tiles[index].edges & 1;
+									edges = tiles[index].edges & (int)DIRT_EDGES.DE_CONVEX_TOP_LEFT;
 									if (edges > 0) {
-										spriteBatch.Draw(World.dirtEdgeTextures[1], rect, colour);
+										spriteBatch.Draw(World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONVEX_TOP_LEFT], rect, colour);
 									}
 									
-									edges = tiles[index].edges & 4;
+									edges = tiles[index].edges & (int)DIRT_EDGES.DE_CONVEX_BOTTOM_LEFT;
 									if (edges > 0) {
-										spriteBatch.Draw(World.dirtEdgeTextures[3], rect, colour);
+										spriteBatch.Draw(World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONVEX_BOTTOM_LEFT], rect, colour);
 									}
-									edges = tiles[index].edges & 8;
+									edges = tiles[index].edges & (int)DIRT_EDGES.DE_CONVEX_BOTTOM_RIGHT;
 									if (edges > 0) {
-										spriteBatch.Draw(World.dirtEdgeTextures[4], rect, colour);
+										spriteBatch.Draw(World.dirtEdgeTextures[(int)DIRT_EDGES_IND.DE_CONVEX_BOTTOM_RIGHT], rect, colour);
 									}
 								}
 							}
@@ -1383,7 +1383,7 @@ namespace Miner
 								} else if (num < 0.05) {
 									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.07) {
-									tiles[index].type = randomDirt;
+									tiles[index].type = (byte)TILE_TYPE.TIN;
 								} else if (num < 0.08) {
 									tiles[index].type = (byte)TILE_TYPE.DIRT_STRONG;
 								} else if (num < 0.13) {
@@ -1397,7 +1397,7 @@ namespace Miner
 								} else if (num < 0.04) {
 									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.06) {
-									tiles[index].type = randomDirt;
+									tiles[index].type = (byte)TILE_TYPE.TIN;
 								} else if (num < 0.1) {
 									tiles[index].type = (byte)TILE_TYPE.DIRT_STRONG;
 								} else if (num < 0.15) {
@@ -1411,7 +1411,7 @@ namespace Miner
 								} else if (num < 0.015f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.03f) {
-									tiles[index].type = randomDirt;
+									tiles[index].type = (byte)TILE_TYPE.TIN;
 								} else if (num < 0.05) {
 									tiles[index].type = (byte)TILE_TYPE.DIRT_STRONG;
 								} else if (num < 0.1) {
@@ -1439,7 +1439,7 @@ namespace Miner
 								} else if (num < 0.085f) {
 									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.09f) {
-									tiles[index].type = randomDirt;
+									tiles[index].type = (byte)TILE_TYPE.TIN;
 								} else if (num < 0.091f) {
 									addKillPit(y, x, 5, TILE_TYPE.EMPTY);
 								}
@@ -1459,7 +1459,7 @@ namespace Miner
 								} else if (num < 0.075f) {
 									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.085f) {
-									tiles[index].type = randomDirt;
+									tiles[index].type = (byte)TILE_TYPE.TIN;
 								} else if (num < 0.1f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.102f) {
@@ -1481,7 +1481,7 @@ namespace Miner
 								} else if (num < 0.065f) {
 									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.07f) {
-									tiles[index].type = randomDirt;
+									tiles[index].type = (byte)TILE_TYPE.TIN;
 								} else if (num < 0.09f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								}
@@ -1499,7 +1499,7 @@ namespace Miner
 								} else if (num < 0.063f) {
 									tiles[index].type = (byte)TILE_TYPE.TITANIUM;
 								} else if (num < 0.073f) {
-									tiles[index].type = randomDirt;
+									tiles[index].type = (byte)TILE_TYPE.TIN;
 								} else if (num < 0.083f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.086f) {
@@ -1671,14 +1671,14 @@ namespace Miner
 							tiles[index].type = (byte)TILE_TYPE.GRASS;
 						}
 					}
-					if (y < 2 || y >= mapWidth - 2) {
+					if (y < mapBorderSize || y >= mapWidth - mapBorderSize) {
 						tiles[index].type = (byte)TILE_TYPE.ROCK;
 					}
 				}
 			}
 			for (x = 0; x < mapHeight; x++) {
 				for (y = 0; y < mapWidth; y++) {
-					if (y >= 2 && y < mapWidth - 2) {
+					if (y >= mapBorderSize && y < mapWidth - mapBorderSize) {
 						index = tileIndex(y, x);
 						if (x == barrier1Depth) {
 							tiles[index].type = (byte)TILE_TYPE.BARRIER_1;
