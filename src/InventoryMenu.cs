@@ -35,11 +35,11 @@ namespace Miner
             {
                 if (gamePadState.ThumbSticks.Left.X > 0.005f)
                 {
-                    this.menuChange += (float)deltaTime * 9 * gamePadState.ThumbSticks.Left.X;
+                    this.menuChange += deltaTime * 9 * gamePadState.ThumbSticks.Left.X;
                 }
                 else if (gamePadState.ThumbSticks.Left.X < -0.005f)
                 {
-                    this.menuChange += (float)deltaTime * 9 * gamePadState.ThumbSticks.Left.X;
+                    this.menuChange += deltaTime * 9 * gamePadState.ThumbSticks.Left.X;
                 }
                 else
                 {
@@ -211,8 +211,8 @@ namespace Miner
 
             spriteBatch.End();
 
-            Minor.menuTextColour.A = (byte)255;
-            Minor.menuTextSelectedColour.A = (byte)255;
+            Minor.menuTextColour.A = 255;
+            Minor.menuTextSelectedColour.A = 255;
         }
     }
 }

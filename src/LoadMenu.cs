@@ -341,7 +341,7 @@ namespace Miner
 
             if (confirmDelete)
             {
-                spriteBatch.Draw(game.dark, new Rectangle(0, 0, (int)game.getScreenWidth(), (int)game.getScreenHeight()), new Color((byte)0, (byte)0, (byte)0, (byte)200));
+                spriteBatch.Draw(game.dark, new Rectangle(0, 0, game.getScreenWidth(), game.getScreenHeight()), new Color((byte)0, (byte)0, (byte)0, (byte)200));
 
                 Minor.drawString(spriteBatch, 18, "Delete saved game?", new Vector2(game.getScreenWidth() * 0.1f, game.getScreenHeight() * 0.5f), Color.White);
                 Minor.drawString(spriteBatch, 18, "{b} Back", new Vector2(game.getScreenWidth() * 0.1f, game.getScreenHeight() * 0.8f), Color.White);

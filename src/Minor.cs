@@ -2320,7 +2320,7 @@ namespace Miner
                 colour = Color.Blue;
                 colour.R = 20;
                 colour.G = 20;
-                guiPart.Width = (int)((float)(fullWidth) * player.getLanternOilPercent() * screenScale);
+                guiPart.Width = (int)(fullWidth * player.getLanternOilPercent() * screenScale);
                 spriteBatch.Draw(meter, guiPart, colour);
                 yPos -= (int)(16 * screenScale);
                 guiPart.X = xPos;
@@ -2355,7 +2355,7 @@ namespace Miner
                 colour.R = 20;
                 colour.B = 20;
 
-                guiPart.Width = (int)((float)(fullWidth) * player.getFuelPercent() * screenScale);
+                guiPart.Width = (int)(fullWidth * player.getFuelPercent() * screenScale);
                 spriteBatch.Draw(meter, guiPart, colour);
                 yPos -= (int)(16 * screenScale);
                 guiPart = new Rectangle(xPos, yPos + (int)(0 * screenScale), (int)(32 * screenScale), (int)(32 * screenScale));

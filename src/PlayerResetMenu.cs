@@ -57,8 +57,8 @@ namespace Miner
             game.drawMessage(spriteBatch, new Vector2(0.8f, 0.4f), "By waiting for rescue\nyou will lose your mined resources,\nbut return to the surface.\n\n\n{a} Continue\n{b} Back", transition);
             spriteBatch.End();
 
-            Minor.menuTextColour.A = (byte)255;
-            Minor.menuTextSelectedColour.A = (byte)255;
+            Minor.menuTextColour.A = 255;
+            Minor.menuTextSelectedColour.A = 255;
             GamePad.SetVibration(Minor.currentPlayer, 0, 0);
         }
 

@@ -93,8 +93,8 @@ namespace Miner
                 spriteBatch.Draw(game.dark, new Rectangle(0, 0, game.getScreenWidth(), game.getScreenHeight()), new Color((byte)255, (byte)255, (byte)255, (byte)(255 * transition)));
             }
             spriteBatch.End();
-            Minor.menuTextColour.A = (byte)255;
-            Minor.menuTextSelectedColour.A = (byte)255;
+            Minor.menuTextColour.A = 255;
+            Minor.menuTextSelectedColour.A = 255;
             GamePad.SetVibration(Minor.currentPlayer, 0, 0);
         }
 

@@ -109,8 +109,8 @@ namespace Miner
             topX = reader.ReadInt32();
             topY = reader.ReadInt32();
             depth = (float)reader.ReadDouble();
-            maximumDepth = (int)reader.ReadInt32();
-            width = (int)reader.ReadInt32();
+            maximumDepth = reader.ReadInt32();
+            width = reader.ReadInt32();
             isRunning = reader.ReadBoolean();
             elavator.loadData(ref fs);
         }
@@ -237,7 +237,7 @@ namespace Miner
             Microsoft.Xna.Framework.Vector2 drawPoint;
             drawPoint = new Microsoft.Xna.Framework.Vector2();
             drawPoint.X = getTopX() / World.tileSize;
-            drawPoint.X = ((float)drawPoint.X) * World.tileSize;
+            drawPoint.X = drawPoint.X * World.tileSize;
             drawPoint.X = drawPoint.X - (int)camera.X;
 
             int y = getTopY();

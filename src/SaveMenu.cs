@@ -306,11 +306,11 @@ namespace Miner
                    {
                        if (gamePadState.ThumbSticks.Left.Y > 0.01f)
                        {
-                           this.menuChange += (float)deltaTime * 10 * gamePadState.ThumbSticks.Left.Y;
+                           this.menuChange += deltaTime * 10 * gamePadState.ThumbSticks.Left.Y;
                        }
                        else if (gamePadState.ThumbSticks.Left.Y < -0.01f)
                        {
-                           this.menuChange += (float)deltaTime * 10 * gamePadState.ThumbSticks.Left.Y;
+                           this.menuChange += deltaTime * 10 * gamePadState.ThumbSticks.Left.Y;
                        }
                        else
                        {
@@ -501,8 +501,8 @@ namespace Miner
             }
             spriteBatch.End();
 
-            Minor.menuTextColour.A = (byte)255;
-            Minor.menuTextSelectedColour.A = (byte)255;
+            Minor.menuTextColour.A = 255;
+            Minor.menuTextSelectedColour.A = 255;
             if (chooseStorage)
             {
                 transition = 0f;

@@ -697,8 +697,8 @@ namespace Miner
                 xOffset = this.game.getScreenWidth() * (1 - this.transition);
             }
 
-            Minor.menuTextColour.A = (byte)((float)255 * this.transition);
-            Minor.menuTextSelectedColour.A = (byte)((float)255 * this.transition);
+            Minor.menuTextColour.A = (byte)(255 * this.transition);
+            Minor.menuTextSelectedColour.A = (byte)(255 * this.transition);
 
             this.game.drawGame(gameTime);
 

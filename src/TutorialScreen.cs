@@ -307,8 +307,8 @@ namespace Miner
                 Minor.drawString(spriteBatch, 18, "{b} Back", new Vector2(game.getScreenWidth() * 0.1f, game.getScreenHeight() * 0.85f), new Color(255, 255, 255, 255));
             }
             spriteBatch.End();
-            Minor.menuTextColour.A = (byte)255;
-            Minor.menuTextSelectedColour.A = (byte)255;
+            Minor.menuTextColour.A = 255;
+            Minor.menuTextSelectedColour.A = 255;
         }
     }
 }

@@ -899,7 +899,7 @@ namespace Miner
 			// ------------------
 
 			// apply velocity
-			float old_posY = (float)ob.position.Y;
+			float old_posY = ob.position.Y;
 			ob.touchingFloor = false;
 			ob.position.Y += ob.velocity.Y * deltaTime;
 
@@ -994,7 +994,7 @@ namespace Miner
 			// ------------------
 
 			// apply velocity
-			float old_posY = (float)ob.position.Y;
+			float old_posY = ob.position.Y;
 			ob.touchingFloor = false;
 			ob.position.Y += ob.velocity.Y * deltaTime;
 
@@ -1088,7 +1088,7 @@ namespace Miner
 			// apply velocity
 			float old_posY = ob.position.Y;
 			ob.touchingFloor = false;
-			ob.position.Y += (float)ob.velocity.Y * deltaTime;
+			ob.position.Y += ob.velocity.Y * deltaTime;
 
 			if (mapSolidCollision((int)ob.position.X, (int)ob.position.Y, (int)ob.size.X, (int)ob.size.Y)) {
 				ob.position.Y = old_posY;
@@ -1172,7 +1172,7 @@ namespace Miner
 			int startTile_y = y / tileSize;
 			int index = tileIndex(startTile_x, startTile_y);
 			if (tiles[index].type == (byte)TILE_TYPE.EMPTY) {
-				tiles[index].damage += (float)deltaTime;
+				tiles[index].damage += deltaTime;
 				if (0.01 < tiles[index].damage) {
 					tiles[index].type = (byte)TILE_TYPE.LADDER;
 
@@ -1245,7 +1245,7 @@ namespace Miner
 
 			int drill = 0; // 0 for nothing, 1 for drillable
 			if (Minor.tileData[tiles[index].type].isDrillable) {
-				tiles[index].damage += (float)deltaTime;
+				tiles[index].damage += deltaTime;
 				drill = 1;
 				if (Minor.tileData[tiles[index].type].maxDamage < tiles[index].damage) {
 					removeTile = true;
