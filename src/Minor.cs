@@ -2059,8 +2059,7 @@ namespace Miner
             if (player.AddRope)
             {
                 player.AddRope = false;
-                Rope temp = new Rope((int)(player.position.X + (player.size.X / 2)) / World.tileSize, (int)(player.position.Y + (player.size.Y / 2)) / World.tileSize, player.AddRopeLength, world);
-                ropes.Add(temp);
+                ropes.Add(new Rope((int)(player.position.X + (player.size.X / 2)) / World.tileSize, (int)(player.position.Y + (player.size.Y / 2)) / World.tileSize, player.AddRopeLength, world));
             }
 
             world.uncoverUnknown(new Vector2(player.position.X + (player.size.X / 2), player.position.Y + player.size.Y / 2));
@@ -2738,9 +2737,7 @@ namespace Miner
                 x /= speed;
                 y = (y * (speed - 1)) + newCamera.Y;
                 y /= speed;
-                Vector2 newCameraLerp = new Vector2((float)(x - camera.X), (float)(y - camera.Y));
-
-                camera += newCameraLerp;
+                camera += new Vector2((float)(x - camera.X), (float)(y - camera.Y));
             }
 
             totalTimeMS += (int)deltaMS;
@@ -3182,14 +3179,12 @@ namespace Miner
                         throw new Exception("unknown symbol: {" + key + "}");
                     }
 
-                    int fontSize = (int)guiFonts[getFontSize(fontHeight)].MeasureString(single).Y;
-                    position.X += fontSize;
+                    position.X += (int)guiFonts[getFontSize(fontHeight)].MeasureString(single).Y;
                 }
                 else
                 {
                     spriteBatch.DrawString(guiFonts[getFontSize(fontHeight)], single, position, colour);
-                    int fontWidth = (int)guiFonts[getFontSize(fontHeight)].MeasureString(single).X;
-                    position.X += fontWidth;
+                    position.X += (int)guiFonts[getFontSize(fontHeight)].MeasureString(single).X;
                 }
             }
         }
@@ -3805,17 +3800,16 @@ namespace Miner
                 ropes = new List<Rope>();
                 for (int i = 0; i < ropeCount; i++)
                 {
-                    Rope temp = new Rope(0, 0, 0, world);
-                    temp.loadData(ref file);
-                    ropes.Add(temp);
+                    Rope rope = new Rope(0, 0, 0, world);
+                    rope.loadData(ref file);
+                    ropes.Add(rope);
                 }
 
                 int sceneryCount = reader.ReadInt32();
                 scenery = new List<Scenery>();
                 for (int i = 0; i < sceneryCount; i++)
                 {
-                    Scenery temp = new Scenery(ref file);
-                    scenery.Add(temp);
+                    scenery.Add(new Scenery(ref file));
                 }
                 objectList = new List<Obj>();
                 partSys = new ParticleSystem();
@@ -4151,17 +4145,16 @@ namespace Miner
                 ropes = new List<Rope>();
                 for (int i = 0; i < ropeCount; i++)
                 {
-                    Rope temp = new Rope(0, 0, 0, world);
-                    temp.loadData(ref file);
-                    ropes.Add(temp);
+                    Rope rope = new Rope(0, 0, 0, world);
+                    rope.loadData(ref file);
+                    ropes.Add(rope);
                 }
 
                 int sceneryCount = reader.ReadInt32();
                 scenery = new List<Scenery>();
                 for (int i = 0; i < sceneryCount; i++)
                 {
-                    Scenery temp = new Scenery(ref file);
-                    scenery.Add(temp);
+                    scenery.Add(new Scenery(ref file));
                 }
                 objectList = new List<Obj>();
                 partSys = new ParticleSystem();

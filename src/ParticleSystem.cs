@@ -21,8 +21,7 @@ namespace Miner
         {
             System.IO.BinaryWriter binWriter = new System.IO.BinaryWriter(fs);
 
-            int count = particles.Count;
-            binWriter.Write(count);
+            binWriter.Write(particles.Count);
             for (int i = 0; i < particles.Count; i++)
             {
                 particles[i].saveData(ref fs);

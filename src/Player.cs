@@ -576,8 +576,7 @@ namespace Miner
                 else if (newItem.type == Items.PickAxeColossal)
                     removeItem(getItem(Items.PickAxeGigantic));
 
-                bool added = addItem(newItem);
-                return added;
+                return addItem(newItem);
             }
         }
 

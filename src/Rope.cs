@@ -197,8 +197,7 @@ namespace Miner
             {
                 elavator.Speed = -GamePad.GetState(Minor.currentPlayer).ThumbSticks.Right.Y;
                 int speed = 0;
-                KeyboardState state = Keyboard.GetState();
-                if (state.IsKeyDown(Keys.Up))
+                if (Keyboard.GetState().IsKeyDown(Keys.Up))
                 {
                     speed = -1;
                 }
@@ -296,8 +295,7 @@ namespace Miner
         {
             int rectX = getTopX() / World.tileSize;
             rectX = rectX * World.tileSize;
-            Rectangle returnRect= new Rectangle(rectX, getTopY() -World.tileSize, World.tileSize, getEndY() - getTopY() +World.tileSize);
-            return returnRect;
+            return new Rectangle(rectX, getTopY() -World.tileSize, World.tileSize, getEndY() - getTopY() +World.tileSize);
         }
         public bool playerElevatorCollision(Player player)
         {

@@ -785,8 +785,7 @@ namespace Miner
 
                                 if (i == menuSubChoice)
                                 {
-                                    int usage = ((int)shopItems[menuSubChoice].usage) & (int)ItemUse.Sellable;
-                                    if (usage > 0)
+                                    if (((int)shopItems[menuSubChoice].usage & (int)ItemUse.Sellable) > 0)
                                     {
                                         color2 = new Color(0, 240, 0, 255);
                                     }

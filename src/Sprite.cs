@@ -140,11 +140,8 @@ namespace Miner
             //The current frame to display will be the texture at index [frame number]
             Rectangle frameRect = new Rectangle(currentFrame * anim.getFrameWidth(),0,anim.getFrameWidth(),anim.getFrameHeight());
 
-            Texture2D texture;
-            texture = anim.getTexture();
-
             //Draw the sprite
-            spriteBatch.Draw(texture, position, frameRect, colour,0.0f, origen, scale, spriteEffects, 0.0f);
+            spriteBatch.Draw(anim.getTexture(), position, frameRect, colour,0.0f, origen, scale, spriteEffects, 0.0f);
         }
 
         /// <summary>
