@@ -21,14 +21,14 @@ namespace Miner {
             Color baseColor = Color.White;
             float width = 0.8f;
             float height = 0.8f;
-            float yScale = 0.1f;
-            float xScale = 0.1f;
-            Rectangle dim = new Rectangle((int)(xScale * game.getScreenWidth()), (int)(yScale * game.getScreenHeight()),
+            float top = 0.1f;
+            float left = 0.1f;
+            Rectangle dim = new Rectangle((int)(left * game.getScreenWidth()), (int)(top * game.getScreenHeight()),
                 (int)(width * game.getScreenWidth()), (int)(height * game.getScreenHeight()));
             spriteBatch.Begin();
             spriteBatch.Draw(game.menuTexture, dim, Minor.menuColour);
             spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(14)], "Credits\n\nGame design / Graphics / Programming:\n   Alex Sample\n   Sam Sample\n\nMusic:\n   Sam Sample\n\nController button icons created by Chris aka Pixelwright\n\n",
-                new Vector2((xScale + 0.01f) * game.getScreenWidth(), (0.1f) * game.getScreenHeight()), baseColor);
+                new Vector2((left + 0.01f) * game.getScreenWidth(), (0.1f) * game.getScreenHeight()), baseColor);
             Minor.drawString(spriteBatch, 18, "{b} Back", new Vector2(game.getScreenWidth() * 0.1f, game.getScreenHeight() * 0.85f), Color.White);
             spriteBatch.End();
             Minor.menuTextColour.A = 255;

@@ -93,12 +93,12 @@ namespace Miner
                 this.position.Y = this.rope.getEndY() - World.tileSize / 4;
                 this.speed = 0;
             }
-            Rectangle src = new Rectangle();
-            src.Width = (int)this.size.X;
-            src.Height = World.tileSize / 2;
-            src.X = (int)this.position.X - (int)camera.X;
-            src.Y = (int)this.position.Y - (int)camera.Y;
-            spriteBatch.Draw(texture, src, Color.White);
+            Rectangle dest = new Rectangle();
+            dest.Width = (int)this.size.X;
+            dest.Height = World.tileSize / 2;
+            dest.X = (int)this.position.X - (int)camera.X;
+            dest.Y = (int)this.position.Y - (int)camera.Y;
+            spriteBatch.Draw(texture, dest, Color.White);
         }
 
     }

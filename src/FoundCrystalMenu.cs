@@ -51,8 +51,8 @@ namespace Miner
         void createFireWork(Vector2 position, Color colour)
         {
             //Particle
-            Vector2 force, random;
-            random = new Vector2(0f, 0f);
+            Vector2 force, velocity;
+            velocity = new Vector2(0f, 0f);
             force = new Vector2(0f, 300f);
             int time = 700;
             int fade = 1000;
@@ -62,11 +62,11 @@ namespace Miner
                 float angle = (float)Minor.rnd.NextDouble() * (float)Math.PI * 2;
                 float speed = (float)Minor.rnd.NextDouble() * 280.0f + 10;
 
-                random.X = ((float)Math.Cos(angle) * speed)*1.35f;
-                random.Y = (float)Math.Sin(angle) * speed;
+                velocity.X = ((float)Math.Cos(angle) * speed)*1.35f;
+                velocity.Y = (float)Math.Sin(angle) * speed;
 
 
-                Particle part = new Particle(position, random, random,
+                Particle part = new Particle(position, velocity, velocity,
                     force, time, fade, PARTICLE_REACTION.NONE, game.fireworkImage, colour,0f);
                 partSys.addParticle(part);
             }

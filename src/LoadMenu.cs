@@ -98,11 +98,11 @@ namespace Miner
                 return;
             }
             
-            bool test = true;
-            if (game.device == null) test = false;
-            else if (!game.device.IsConnected) test = false;
-            else if (game.device.FreeSpace < 1048576L) test = false;
-            if (!test)
+            bool deviceReady = true;
+            if (game.device == null) deviceReady = false;
+            else if (!game.device.IsConnected) deviceReady = false;
+            else if (game.device.FreeSpace < 1048576L) deviceReady = false;
+            if (!deviceReady)
             {
                 if (chooseStorage == true) return;
                 if (Guide.IsVisible == false && gameSaveRequested == false)

@@ -658,7 +658,7 @@ namespace Miner
             objectList = new List<Obj>();
             ropes = new List<Rope>();
             
-            Boolean playerInGrassMove = false;
+            Boolean inFront = false;
             
             Rectangle shopDoor = new Rectangle(World.tileSize * (worldWidth / 3 + 26) - (int)camera.X, World.tileSize * earthTop - (int)camera.Y, World.tileSize * 5, World.tileSize);
             
@@ -728,11 +728,11 @@ namespace Miner
 
             for (int i = 0; i < worldWidth / 3; i++) //Build some grass
             {
-                playerInGrassMove = false;
-                if (rnd.NextDouble() > 0.5) playerInGrassMove = true;
+                inFront = false;
+                if (rnd.NextDouble() > 0.5) inFront = true;
 
                 Scenery tmpScenery;
-                tmpScenery = new Scenery(SceneryType.Grass, playerInGrassMove);
+                tmpScenery = new Scenery(SceneryType.Grass, inFront);
 
                 tmpScenery.position.X = (float)(rnd.NextDouble() * World.tileSize * worldWidth * 1);
                 tmpScenery.position.Y = (earthTop + 1) * World.tileSize;
@@ -760,11 +760,11 @@ namespace Miner
             rnd = new System.Random();
             for (int i = 0, treeCount = (int)(worldWidth / 16 + (rnd.NextDouble() * 3)); i < treeCount; i++) //Build some trees
             {
-                playerInGrassMove = false;
-                if (rnd.NextDouble() > 0.2) playerInGrassMove = true;
+                inFront = false;
+                if (rnd.NextDouble() > 0.2) inFront = true;
 
                 Scenery tmpScenery;
-                tmpScenery = new Scenery(SceneryType.Tree, playerInGrassMove);
+                tmpScenery = new Scenery(SceneryType.Tree, inFront);
 
                 tmpScenery.position.X = (float)(rnd.NextDouble() * World.tileSize * (worldWidth - 4));
                 tmpScenery.position.Y = (earthTop + 1) * World.tileSize;
@@ -1953,28 +1953,28 @@ namespace Miner
 
             player.TouchRope = false;
             player.OnElevator = false;
-            Boolean drawRope = false;
+            Boolean updateRope = false;
             for (int i = 0; i < ropes.Count; i++)
             {
-                drawRope = false;
+                updateRope = false;
                 if (ropes[i].getRectangle().Intersects(cameraRect))
                 {
-                    drawRope = true;
+                    updateRope = true;
                 }
                 else
                 {
                     if (ropes[i].PlayerCalling || ropes[i].PlayerOn)
                     {
-                        drawRope = true;
+                        updateRope = true;
                     }
                     else if (ropes[i].getRectangle().Intersects(player.getRectangle()))
                     {
-                        drawRope = true;
+                        updateRope = true;
                     }
 
                 }
 
-                if (drawRope == true)
+                if (updateRope == true)
                 {
                     if (ropes[i].getRectangle().Intersects(player.getRectangle()))
                     {
@@ -2276,9 +2276,9 @@ namespace Miner
         {
             byte oldA = menuColour.A;
             menuColour.A = (byte)(menuColour.A * alpha);
-            Rectangle screenSize = new Rectangle((int)((0.5f * getScreenWidth()) - ((size.X / 2 * getScreenHeight()))), (int)((0.5f - (size.Y / 2)) * getScreenHeight()), (int)(size.X * getScreenHeight()), (int)(size.Y * getScreenHeight()));
-            spriteBatch.Draw(menuTexture, screenSize, menuColour);
-            drawString(spriteBatch, 16, message, new Vector2(screenSize.X, screenSize.Y), new Color(255, 255, 255, alpha * 255));
+            Rectangle messageBounds = new Rectangle((int)((0.5f * getScreenWidth()) - ((size.X / 2 * getScreenHeight()))), (int)((0.5f - (size.Y / 2)) * getScreenHeight()), (int)(size.X * getScreenHeight()), (int)(size.Y * getScreenHeight()));
+            spriteBatch.Draw(menuTexture, messageBounds, menuColour);
+            drawString(spriteBatch, 16, message, new Vector2(messageBounds.X, messageBounds.Y), new Color(255, 255, 255, alpha * 255));
             menuColour.A = oldA;
         }
 
@@ -2637,33 +2637,33 @@ namespace Miner
             if (gameState == GameState.TutorialScreen)
             {
                 TutorialScreen menu = (TutorialScreen)currentMenu;
-                int num = menu.getScreenNumber();
+                int screenNumber = menu.getScreenNumber();
                 speed = 40;
-                if (num < 7)
+                if (screenNumber < 7)
                 {
                     newCamera.Y = (25) * World.tileSize;
                     newCamera.X += (1) * World.tileSize;
-                    if (num == 2)
+                    if (screenNumber == 2)
                     {
                         newCamera.Y = (38) * World.tileSize;
                         newCamera.X -= (7) * World.tileSize;
                     }
-                    if (num == 3)
+                    if (screenNumber == 3)
                     {
                         newCamera.Y = (38) * World.tileSize;
                         newCamera.X += (13) * World.tileSize;
                     }
-                    if (num == 4)
+                    if (screenNumber == 4)
                     {
                         newCamera.Y = (41) * World.tileSize;
                         newCamera.X += (0) * World.tileSize;
                     }
-                    if (num == 5)
+                    if (screenNumber == 5)
                     {
                         newCamera.Y = (38) * World.tileSize;
                         newCamera.X += (0) * World.tileSize;
                     }
-                    if (num == 6)
+                    if (screenNumber == 6)
                     {
                         newCamera.Y = (42) * World.tileSize;
                         newCamera.X += (25) * World.tileSize;
@@ -2675,7 +2675,7 @@ namespace Miner
                 && currentMenu.getState() == GameState.HelpScreen)
             {
                 HelpScreen menu = (HelpScreen)currentMenu;
-                int num = menu.getScreenNumber();
+                int screenNumber = menu.getScreenNumber();
                 speed = 40;
 
                 newCamera.X = (int)(worldWidth / 2 - 5 * gameScale) * World.tileSize;
@@ -2683,27 +2683,27 @@ namespace Miner
 
                 newCamera.Y = (25) * World.tileSize;
                 newCamera.X -= (9) * World.tileSize;
-                if (num == 2)
+                if (screenNumber == 2)
                 {
                     newCamera.Y = (38) * World.tileSize;
                     newCamera.X -= (7) * World.tileSize;
                 }
-                if (num == 3)
+                if (screenNumber == 3)
                 {
                     newCamera.Y = (38) * World.tileSize;
                     newCamera.X += (13) * World.tileSize;
                 }
-                if (num == 4)
+                if (screenNumber == 4)
                 {
                     newCamera.Y = (41) * World.tileSize;
                     newCamera.X += (0) * World.tileSize;
                 }
-                if (num == 5)
+                if (screenNumber == 5)
                 {
                     newCamera.Y = (38) * World.tileSize;
                     newCamera.X += (0) * World.tileSize;
                 }
-                if (num == 6)
+                if (screenNumber == 6)
                 {
                     newCamera.Y = (42) * World.tileSize;
                     newCamera.X += (25) * World.tileSize;
@@ -2916,22 +2916,22 @@ namespace Miner
 
             if (borderVisibleFix == true)
             {
-                Rectangle inGameBot = new Rectangle();
-                inGameBot.Y = -32;
-                inGameBot.Height = getScreenHeight() + 32;
+                Rectangle edgeCover = new Rectangle();
+                edgeCover.Y = -32;
+                edgeCover.Height = getScreenHeight() + 32;
 
                 if (camera.X < 2 * World.tileSize)
                 {
-                    inGameBot.X = 0;
-                    inGameBot.Width = (int)Math.Ceiling(Math.Abs(camera.X - (2 * World.tileSize)));
+                    edgeCover.X = 0;
+                    edgeCover.Width = (int)Math.Ceiling(Math.Abs(camera.X - (2 * World.tileSize)));
                 }
                 if (camera.X + cameraSize.X > ((worldWidth - 2) * World.tileSize))
                 {
-                    inGameBot.Width = (int)Math.Ceiling(Math.Abs((camera.X + cameraSize.X) - ((worldWidth - 2) * World.tileSize)));
-                    inGameBot.X = getScreenWidth() - inGameBot.Width;
+                    edgeCover.Width = (int)Math.Ceiling(Math.Abs((camera.X + cameraSize.X) - ((worldWidth - 2) * World.tileSize)));
+                    edgeCover.X = getScreenWidth() - edgeCover.Width;
                 }
 
-                spriteBatch.Draw(dark, inGameBot, Color.Black);
+                spriteBatch.Draw(dark, edgeCover, Color.Black);
             }
             #endregion
 
@@ -3058,9 +3058,9 @@ namespace Miner
             Rectangle dest;
             dest = new Rectangle();
 
-            int headerHeight = (int)guiFonts[getFontSize(fontHeight)].MeasureString("W").Y;
-            dest.Width = headerHeight;
-            dest.Height = headerHeight;
+            int lineHeight = (int)guiFonts[getFontSize(fontHeight)].MeasureString("W").Y;
+            dest.Width = lineHeight;
+            dest.Height = lineHeight;
             dest.X = (int)position.X;
             dest.Y = (int)position.Y;
 
@@ -3072,24 +3072,24 @@ namespace Miner
                 if (chr == '\n')
                 {
                     position.X = oldPosition.X;
-                    position.Y += headerHeight;
+                    position.Y += lineHeight;
                 }
                 else if (chr == '{')
                 {
                     i++;
-                    int begin = i;
+                    int end = i;
 
                     while (i < text.Length)
                     {
-                        if (text[begin] == '}')
+                        if (text[end] == '}')
                         {
                             break;
                         }
-                        begin++;
+                        end++;
                     }
 
-                    string key = text.Substring(i, begin - i);
-                    i = begin;
+                    string key = text.Substring(i, end - i);
+                    i = end;
 
                     dest.X = (int)position.X;
                     dest.Y = (int)position.Y;

@@ -1208,18 +1208,18 @@ namespace Miner
             }
 
             //Set before collisions changed state
-            bool vsBefore_isFalling = false;
+            bool wasFallingTooFast = false;
             if (velocity.Y > maxFallSpeed)
-                vsBefore_isFalling = true;
+                wasFallingTooFast = true;
 
-            Vector2 vsPosition = position;
+            Vector2 positionBeforeCollision = position;
 
             bool hitGround = false;
             if (world.objectMapSolidCollision(this, ref hitGround, deltaTime))
             {
                 if (hitGround)
                 {
-                    if (vsBefore_isFalling)
+                    if (wasFallingTooFast)
                     {
                         diedByFall = true;
                         kill();
@@ -1242,8 +1242,8 @@ namespace Miner
             }
             if (touchTileFrameCount > 0)
             {
-                touchTileMovement.X += ((int)vsPosition.X - (int)position.X);
-                touchTileMovement.Y += ((int)vsPosition.Y - (int)position.Y);
+                touchTileMovement.X += ((int)positionBeforeCollision.X - (int)position.X);
+                touchTileMovement.Y += ((int)positionBeforeCollision.Y - (int)position.Y);
             }
             else
             {
@@ -1254,7 +1254,7 @@ namespace Miner
             scramblingUp = false;
             if (controls[(int)Controls.Left] || controls[(int)Controls.Right])//If not moving don't want this happening
             {
-                if (!controls[(int)Controls.Down] && !vsBefore_isFalling && !controls[(int)Controls.Drill] 
+                if (!controls[(int)Controls.Down] && !wasFallingTooFast && !controls[(int)Controls.Drill] 
                     && !playerSprite.isAnimPlaying(pickAnim))
                 {
                     int checkTileX = 0;
@@ -1553,7 +1553,7 @@ namespace Miner
                 Color colorOverlay = new Color(255, 0, 0, 240);
 
                 if (currentItemUsable)
-                    colorOverlay = new Color(0, digSoundCoolDownAmount, 0, 240);
+                    colorOverlay = new Color(0, 200, 0, 240);
                 spriteBatch.Draw(items[currentItem].image, Rect, new Color(255, 255, 255, 255));
                 spriteBatch.Draw(Minor.whiteTexture, Rect, colorOverlay);
             }
@@ -1634,12 +1634,12 @@ namespace Miner
                     Rect.Y += (int)(size.Y / 2);
 
                     float quake = 4 * Minor.gameScale;
-                    Vector2 drillFB = new Vector2((float)Minor.rnd.NextDouble() * quake, (float)Minor.rnd.NextDouble() * quake);
+                    Vector2 drillShake = new Vector2((float)Minor.rnd.NextDouble() * quake, (float)Minor.rnd.NextDouble() * quake);
 
                     if (fuel > 0)
                     {
-                        Rect.X += (int)(drillFB.X - quake / 2);
-                        Rect.Y += (int)(drillFB.Y - quake / 2);
+                        Rect.X += (int)(drillShake.X - quake / 2);
+                        Rect.Y += (int)(drillShake.Y - quake / 2);
                     }
                     sprite_effect = SpriteEffects.None;
                     float rotation = 0;

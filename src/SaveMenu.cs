@@ -61,24 +61,24 @@ namespace Miner
 
                 storageContainer = game.device.OpenContainer("Minor");
 
-                int counter = 0;
+                int slot = 0;
                 while (true)
                 {
-                    filename = "game" + counter.ToString(System.Globalization.CultureInfo.InvariantCulture) + ".sav";
+                    filename = "game" + slot.ToString(System.Globalization.CultureInfo.InvariantCulture) + ".sav";
                     fullFilename = System.IO.Path.Combine(storageContainer.Path, filename);
                     if (System.IO.File.Exists(fullFilename))
                     {
                         SaveGame saveGame = new SaveGame();
                         saveGame.date = new DateTime();
                         saveGame.fileName = fullFilename;
-                        counter++;
-                        saveGame.name = "game " + counter.ToString(System.Globalization.CultureInfo.InvariantCulture) + "   " + System.IO.File.GetLastWriteTime(fullFilename).ToString(System.Globalization.CultureInfo.InvariantCulture);
-                        counter--;
+                        slot++;
+                        saveGame.name = "game " + slot.ToString(System.Globalization.CultureInfo.InvariantCulture) + "   " + System.IO.File.GetLastWriteTime(fullFilename).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                        slot--;
                         saveGames.Add(saveGame);
                     }
-                    counter++;
+                    slot++;
                     if (System.IO.File.Exists(fullFilename) == false ||
-                        counter >= SaveMenu.maxSavedGames)
+                        slot >= SaveMenu.maxSavedGames)
                     {
                         break;
                     }

@@ -39,9 +39,9 @@ namespace Miner
                 Random rnd = new Random(998);
                 for (int i = 0; i < 40; i++)
                 {
-                    float size = (float)(rnd.NextDouble() * 240);
+                    float radius = (float)(rnd.NextDouble() * 240);
                     float theta = (float)(rnd.NextDouble() * 3.14159 * 2);
-                    leafPositions.Add(new Vector2((float)(Math.Sin(theta) * size), (float)(Math.Cos(theta) * size)));
+                    leafPositions.Add(new Vector2((float)(Math.Sin(theta) * radius), (float)(Math.Cos(theta) * radius)));
                 }
             }
             setup();
@@ -66,7 +66,7 @@ namespace Miner
             Vector2 minimumSpeed = new Vector2();
             Vector2 maximumSpeed = new Vector2();
 
-            #region loadTXT
+            #region loadXML
             string dataPath = System.IO.Path.Combine(StorageContainer.TitleLocation, @"Resources/scenery.xml");
 
             XmlTextReader reader = new XmlTextReader(dataPath);
@@ -118,7 +118,7 @@ namespace Miner
 
             velocity.X = (float)Minor.rnd.NextDouble() * (maximumSpeed.X - minimumSpeed.X) + minimumSpeed.X;
             velocity.Y = (float)Minor.rnd.NextDouble() * (maximumSpeed.Y - minimumSpeed.Y) + minimumSpeed.Y;
-            #endregion loadTXT
+            #endregion loadXML
 
             if (drawInFront)
                 parallaxValue = 1.0f;

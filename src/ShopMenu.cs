@@ -246,7 +246,7 @@ namespace Miner
 
                         if (this.game.player.controls[(int)Controls.Drill] == true || state.Buttons.X == ButtonState.Pressed)
                         {
-                            bool found2 = false;
+                            bool soldAny = false;
 
                             bool success = false;
 
@@ -254,7 +254,7 @@ namespace Miner
 
                             do
                             {
-                                found2 = false;
+                                soldAny = false;
                                 for (int i = 0; i < shopItems.Count; i++)
                                 {
                                     if ((shopItems[i].usage & ItemUse.Sellable) > 0 &&
@@ -263,12 +263,12 @@ namespace Miner
                                         moneyAdd += shopItems[i].value / 2;
                                         this.game.player.increaseMoney(shopItems[i].value / 2);
                                         this.game.player.removeItem(i);
-                                        found2 = true;
+                                        soldAny = true;
 
                                         success = true;
                                     }
                                 }
-                            } while (found2 == true);
+                            } while (soldAny == true);
 
                             if (success == true)
                             {
@@ -702,8 +702,8 @@ namespace Miner
 
             this.game.drawGame(gameTime);
 
-            Color color1 = Color.White;
-            Color color2 = Color.Gray;
+            Color textColour = Color.White;
+            Color boxColour = Color.Gray;
             Rectangle rect;
             rect = new Rectangle();
 
@@ -720,8 +720,8 @@ namespace Miner
 
 
 
-            spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], "Shop", new Vector2((int)(0.4f * this.game.getScreenWidth()) + xOffset, (int)(0.12f * this.game.getScreenHeight())), color1);
-            spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(14)], "Money: " + this.game.player.getMoney().ToString(CultureInfo.InvariantCulture), new Vector2((int)(0.1f * this.game.getScreenWidth()) + xOffset, (int)(0.12f * this.game.getScreenHeight())), color1);
+            spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], "Shop", new Vector2((int)(0.4f * this.game.getScreenWidth()) + xOffset, (int)(0.12f * this.game.getScreenHeight())), textColour);
+            spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(14)], "Money: " + this.game.player.getMoney().ToString(CultureInfo.InvariantCulture), new Vector2((int)(0.1f * this.game.getScreenWidth()) + xOffset, (int)(0.12f * this.game.getScreenHeight())), textColour);
 
             if (shopItems != null)
             {
@@ -737,7 +737,7 @@ namespace Miner
 
                 if (menuChoice == 0)
                 {
-                    spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], "Sell", new Vector2((int)(0.4f * this.game.getScreenWidth()) + xOffset, (int)(0.17f * this.game.getScreenHeight())), color1);
+                    spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], "Sell", new Vector2((int)(0.4f * this.game.getScreenWidth()) + xOffset, (int)(0.17f * this.game.getScreenHeight())), textColour);
 
                     int count = 0;
 
@@ -773,7 +773,7 @@ namespace Miner
                         {
                             if ((shopItems[i].usage & ItemUse.Sellable) > 0)
                             {
-                                color2 = new Color(255, 255, 255, 160);
+                                boxColour = new Color(255, 255, 255, 160);
 
                                 Rectangle imageRect = rect;
                                 float border = 8;
@@ -787,11 +787,11 @@ namespace Miner
                                 {
                                     if (((int)shopItems[menuSubChoice].usage & (int)ItemUse.Sellable) > 0)
                                     {
-                                        color2 = new Color(0, 240, 0, 255);
+                                        boxColour = new Color(0, 240, 0, 255);
                                     }
                                     else
                                     {
-                                        color2 = new Color(255, 96, 96, 255);
+                                        boxColour = new Color(255, 96, 96, 255);
                                     }
 
                                     Rectangle insideRect = rect;
@@ -800,14 +800,14 @@ namespace Miner
                                     insideRect.Y -= (int)(border * Minor.screenScale);
                                     insideRect.Width += (int)(2f * border * Minor.screenScale);
                                     insideRect.Height += (int)(2f * border * Minor.screenScale);
-                                    spriteBatch.Draw(Minor.whiteTexture, insideRect, color2);
+                                    spriteBatch.Draw(Minor.whiteTexture, insideRect, boxColour);
                                 }
 
                                 if (shopItems[i].count > 1)
                                 {
                                     string amount = shopItems[i].count.ToString(CultureInfo.InvariantCulture);
                                     spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], amount,
-                                        new Vector2(rect.X, rect.Y), color1);
+                                        new Vector2(rect.X, rect.Y), textColour);
                                 }
 
                                 rect.X += rect.Width;
@@ -816,28 +816,28 @@ namespace Miner
 
                         if (((int)shopItems[menuSubChoice].usage & (int)ItemUse.Sellable) > 0)
                         {
-                            int setValue = shopItems[menuSubChoice].value / 2;
+                            int sellValue = shopItems[menuSubChoice].value / 2;
 
                             string text = shopItems[menuSubChoice].name + "\n";
 
-                            text += "Value: $" + setValue.ToString(CultureInfo.InvariantCulture) + "\n";
+                            text += "Value: $" + sellValue.ToString(CultureInfo.InvariantCulture) + "\n";
 
                             text += shopItems[menuSubChoice].description + "\n";
 
                             spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(16)], text,
                                     new Vector2((LEFT + 0.01f) * this.game.getScreenWidth() + xOffset,
-                                        rect.Y + rect.Height + 0.01f * this.game.getScreenWidth()), color1);
+                                        rect.Y + rect.Height + 0.01f * this.game.getScreenWidth()), textColour);
                         }
                     }
                     else
                     {
                         spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], "There are no items to be sold.",
-                                new Vector2((LEFT + 0.01f) * this.game.getScreenWidth() + xOffset, 3 * (0.1f * this.game.getScreenWidth())), color1);
+                                new Vector2((LEFT + 0.01f) * this.game.getScreenWidth() + xOffset, 3 * (0.1f * this.game.getScreenWidth())), textColour);
                     }
                 }
                 else
                 {
-                    spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], "Buy", new Vector2((int)(0.4f * this.game.getScreenWidth()) + xOffset, (int)(0.17f * this.game.getScreenHeight())), color1);
+                    spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], "Buy", new Vector2((int)(0.4f * this.game.getScreenWidth()) + xOffset, (int)(0.17f * this.game.getScreenHeight())), textColour);
 
                     rect.X = (int)(LEFT * this.game.getScreenWidth()) + (int)xOffset;
                     rect.Y = (int)(TOP * 2 * this.game.getScreenHeight());
@@ -846,7 +846,7 @@ namespace Miner
 
                     for (int i = 0; i < shopItems.Count; i++)
                     {
-                        color2 = new Color(255, 255, 255, 160);
+                        boxColour = new Color(255, 255, 255, 160);
 
                         Rectangle imageRect = rect;
                         float border = 8;
@@ -860,11 +860,11 @@ namespace Miner
                         {
                             if (this.game.player.getMoney() >= shopItems[menuSubChoice].value && buyingAllowed == true && maxItemsReached == false)
                             {
-                                color2 = new Color(0, 240, 0, 255);
+                                boxColour = new Color(0, 240, 0, 255);
                             }
                             else
                             {
-                                color2 = new Color(255, 64, 64, 255);
+                                boxColour = new Color(255, 64, 64, 255);
                             }
 
                             Rectangle insideRect = rect;
@@ -873,7 +873,7 @@ namespace Miner
                             insideRect.Y -= (int)(border * Minor.screenScale);
                             insideRect.Width += (int)(2f * border * Minor.screenScale);
                             insideRect.Height += (int)(2f * border * Minor.screenScale);
-                            spriteBatch.Draw(Minor.whiteTexture, insideRect, color2);
+                            spriteBatch.Draw(Minor.whiteTexture, insideRect, boxColour);
                         }
                         rect.X += rect.Width;
                     }
@@ -884,7 +884,7 @@ namespace Miner
 
                     spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], text,
                        new Vector2((LEFT + 0.01f) * this.game.getScreenWidth() + xOffset,
-                           rect.Y + rect.Height + 0.01f * this.game.getScreenWidth()), color1);
+                           rect.Y + rect.Height + 0.01f * this.game.getScreenWidth()), textColour);
                 }
 
                 if (menuChoice == 0)
@@ -971,7 +971,7 @@ namespace Miner
                             numOwned = this.game.player.getItems()[getIndex].count;
 
                             spriteBatch.DrawString(Minor.guiFonts[Minor.getFontSize(18)], "Number Owned: " + numOwned.ToString(CultureInfo.InvariantCulture),
-                                new Vector2((LEFT + 0.01f) * this.game.getScreenWidth() + xOffset, this.game.getScreenHeight() * 0.6f), color1);
+                                new Vector2((LEFT + 0.01f) * this.game.getScreenWidth() + xOffset, this.game.getScreenHeight() * 0.6f), textColour);
                         }
                     }
 

@@ -505,17 +505,17 @@ namespace Miner
 			}
 		}
 		public int getTotalResourceValue(int top, int bottom) {
-			int tempValue = 0;
+			int totalValue = 0;
 			for (int x = 0; x < mapWidth; x++) {
 				for (int y = top; y <= bottom; y++) {
 					int type = tiles[x + y * mapWidth].type;
 					if (Minor.tileData[type].itemGiven != Items.None && Minor.tileData[type].itemGiven != Items.Count) {
 						Item item = new Item(Minor.tileData[type].itemGiven);
-						tempValue += item.value / 2;
+						totalValue += item.value / 2;
 					}
 				}			
 			}
-			return tempValue;
+			return totalValue;
 		}
 		int tileIndex (int x, int y)
 		{
@@ -1314,18 +1314,18 @@ namespace Miner
 					boulders.Add(boulder);
 				}
 				updateEdges(startTile_x, startTile_y);
-				Vector2 v2 = new Vector2();
+				Vector2 offset = new Vector2();
 				if (createParticles) {
 					// don't create dirt particles below barriers
 					if (tiles[tileIndex(startTile_x, startTile_y - 1)].type != (byte)TILE_TYPE.BARRIER_1
 						&& tiles[tileIndex(startTile_x, startTile_y - 1)].type != (byte)TILE_TYPE.BARRIER_2) {
 
 						for (int i = 0; i < 30; i++) {
-							v2.X = (float)Minor.rnd.NextDouble() * (tileSize * 0.75f);
-							v2.X -= (tileSize / 2);
-							v2.Y = (float)Minor.rnd.NextDouble() * (tileSize * 0.75f);
-							v2.Y -= (tileSize / 2);
-							Particle part = new Particle(pos + v2, new Vector2(-100, -100), new Vector2(100, -1), new Vector2(0.0f, tileSize * 9.8f)
+							offset.X = (float)Minor.rnd.NextDouble() * (tileSize * 0.75f);
+							offset.X -= (tileSize / 2);
+							offset.Y = (float)Minor.rnd.NextDouble() * (tileSize * 0.75f);
+							offset.Y -= (tileSize / 2);
+							Particle part = new Particle(pos + offset, new Vector2(-100, -100), new Vector2(100, -1), new Vector2(0.0f, tileSize * 9.8f)
 							                             // 9.8m/s at this rate
 							                             , 300, 2000,
 							                                                                  PARTICLE_REACTION.BOUNCE, World.dirtParticleTexture, new Color(106, 53, 0, 255), 0.5f);
@@ -1336,11 +1336,11 @@ namespace Miner
 					if (showGem) {
 						for (int i = 0; i < 15; i++) {
 
-							v2.X = (float)Minor.rnd.NextDouble() * (tileSize);
-							v2.X -= (tileSize / 2);
-							v2.Y = (float)Minor.rnd.NextDouble() * (tileSize);
-							v2.Y -= (tileSize / 2);
-							Particle part = new Particle(pos + v2, new Vector2(-100, -100), new Vector2(100, -1), new Vector2(0.0f, tileSize * 9.8f), 400, 1000, PARTICLE_REACTION.BOUNCE, World.dirtParticleTexture, colour, 0.5f);
+							offset.X = (float)Minor.rnd.NextDouble() * (tileSize);
+							offset.X -= (tileSize / 2);
+							offset.Y = (float)Minor.rnd.NextDouble() * (tileSize);
+							offset.Y -= (tileSize / 2);
+							Particle part = new Particle(pos + offset, new Vector2(-100, -100), new Vector2(100, -1), new Vector2(0.0f, tileSize * 9.8f), 400, 1000, PARTICLE_REACTION.BOUNCE, World.dirtParticleTexture, colour, 0.5f);
 							Minor.partSys.addParticle(part);
 						}
 					}
@@ -1354,29 +1354,29 @@ namespace Miner
 		public void newMap (List<Scenery> scenery)
 		{
 		
-			int x, y;
+			int row, col;
 			
 
 			int index;
 			float num;
 
-			for (x = 0; x < mapHeight; x++) {
-				for (y = 0; y < mapWidth; y++) {
-					index = tileIndex(y, x);
+			for (row = 0; row < mapHeight; row++) {
+				for (col = 0; col < mapWidth; col++) {
+					index = tileIndex(col, row);
 					
 					tiles[index].type = (byte)TILE_TYPE.SKY;
 
-					if (x > mapHeight - 10) {
+					if (row > mapHeight - 10) {
 						tiles[index].type = (byte)TILE_TYPE.ROCK;
-					} else if (x <= Minor.earthTop) {
-						if (y < Minor.worldWidth / 2 - 6) {
+					} else if (row <= Minor.earthTop) {
+						if (col < Minor.worldWidth / 2 - 6) {
 							// Sky already present in World.Draw All, in background 
 						}
-					} else if (x > Minor.earthTop) {
+					} else if (row > Minor.earthTop) {
 						tiles[index].type = (byte)TILE_TYPE.DIRT_WEAK;
 						num = (float)Minor.rnd.NextDouble();
-						if (x > 53) {
-							if (x < 100) {
+						if (row > 53) {
+							if (row < 100) {
 								num = (float)Minor.rnd.NextDouble();
 								if (num < 0.0025) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_EMERALD;
@@ -1390,7 +1390,7 @@ namespace Miner
 									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.135) {
 								}
-							} else if (x < 200) {
+							} else if (row < 200) {
 								num = (float)Minor.rnd.NextDouble();
 								if (num < 0.0035) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_EMERALD;
@@ -1405,7 +1405,7 @@ namespace Miner
 								} else if (num < 0.158) {
 									tiles[index].type = (byte)TILE_TYPE.IRON;
 								}
-							} else if (x < barrier1Depth) {
+							} else if (row < barrier1Depth) {
 								if (num < 0.0045f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_EMERALD;
 								} else if (num < 0.015f) {
@@ -1421,9 +1421,9 @@ namespace Miner
 								} else if (num < 0.14) {
 									tiles[index].type = (byte)TILE_TYPE.COPPER;
 								} else if (num < 0.142) {
-									addKillPit(y, x, 5, TILE_TYPE.EMPTY);
+									addKillPit(col, row, 5, TILE_TYPE.EMPTY);
 								}
-							} else if (x < 300) {
+							} else if (row < 300) {
 								if (num < 0.0025f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_RUBY;
 								} else if (num < 0.015f) {
@@ -1441,9 +1441,9 @@ namespace Miner
 								} else if (num < 0.09f) {
 									tiles[index].type = (byte)TILE_TYPE.TIN;
 								} else if (num < 0.091f) {
-									addKillPit(y, x, 5, TILE_TYPE.EMPTY);
+									addKillPit(col, row, 5, TILE_TYPE.EMPTY);
 								}
-							} else if (x < 400) {
+							} else if (row < 400) {
 								if (num < 0.0035f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_RUBY;
 								} else if (num < 0.01f) {
@@ -1463,9 +1463,9 @@ namespace Miner
 								} else if (num < 0.1f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.102f) {
-									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(col, row, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
-							} else if (x < 500) {
+							} else if (row < 500) {
 								if (num < 0.005f) {
 									tiles[index].type = (byte)TILE_TYPE.AURORALITE;
 								} else if (num < 0.025f) {
@@ -1485,7 +1485,7 @@ namespace Miner
 								} else if (num < 0.09f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								}
-							} else if (x < barrier2Depth) {
+							} else if (row < barrier2Depth) {
 								if (num < 0.02f) {
 									tiles[index].type = (byte)TILE_TYPE.AURORALITE;
 								} else if (num < 0.0245f) {
@@ -1503,9 +1503,9 @@ namespace Miner
 								} else if (num < 0.083f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.086f) {
-									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(col, row, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
-							} else if (x < 700) {
+							} else if (row < 700) {
 								if (num < 0.004f) {
 									tiles[index].type = (byte)TILE_TYPE.INCEDIOLITE;
 								} else if (num < 0.014f) {
@@ -1519,9 +1519,9 @@ namespace Miner
 								} else if (num < 0.17f) {
 									tiles[index].type = (byte)TILE_TYPE.COBALT;
 								} else if (num < 0.171f) {
-									addKillPit(y, x, 5, TILE_TYPE.EMPTY);
+									addKillPit(col, row, 5, TILE_TYPE.EMPTY);
 								}
-							} else if (x < 800) {
+							} else if (row < 800) {
 								if (num < 0.004f) {
 									tiles[index].type = (byte)TILE_TYPE.INCEDIOLITE;
 								} else if (num < 0.014f) {
@@ -1537,9 +1537,9 @@ namespace Miner
 								} else if (num < 0.175f) {
 									tiles[index].type = (byte)TILE_TYPE.HORRORLITE;
 								} else if (num < 0.176f) {
-									addKillPit(y, x, 5, TILE_TYPE.EMPTY);
+									addKillPit(col, row, 5, TILE_TYPE.EMPTY);
 								}
-							} else if (x < 900) {
+							} else if (row < 900) {
 								if (num < 0.004f) {
 									tiles[index].type = (byte)TILE_TYPE.INCEDIOLITE;
 								} else if (num < 0.014f) {
@@ -1557,9 +1557,9 @@ namespace Miner
 								} else if (num < 0.185f) {
 									tiles[index].type = (byte)TILE_TYPE.MYTHOLITE;
 								} else if (num < 0.187f) {
-									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(col, row, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
-							} else if (x < 1000) {
+							} else if (row < 1000) {
 								if (num < 0.004f) {
 									tiles[index].type = (byte)TILE_TYPE.INCEDIOLITE;
 								} else if (num < 0.014f) {
@@ -1575,9 +1575,9 @@ namespace Miner
 								} else if (num < 0.183f) {
 									tiles[index].type = (byte)TILE_TYPE.TOXIUM;
 								} else if (num < 0.1831f) {
-									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(col, row, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
-							} else if (x < 1100) {
+							} else if (row < 1100) {
 								if (num < 0.014f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_DIAMOND;
 								} else if (num < 0.14f) {
@@ -1591,9 +1591,9 @@ namespace Miner
 								} else if (num < 0.183f) {
 									tiles[index].type = (byte)TILE_TYPE.TOXIUM;
 								} else if (num < 0.1831f) {
-									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(col, row, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
-							} else if (x < 1200) {
+							} else if (row < 1200) {
 								if (num < 0.014f) {
 									tiles[index].type = (byte)TILE_TYPE.GEM_DIAMOND;
 								} else if (num < 0.14f) {
@@ -1609,9 +1609,9 @@ namespace Miner
 								} else if (num < 0.192f) {
 									tiles[index].type = (byte)TILE_TYPE.ROYALITE;
 								} else if (num < 0.1921f) {
-									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(col, row, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
-							} else if (x < 1300) {
+							} else if (row < 1300) {
 								if (num < 0.14f) {
 									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.16f) {
@@ -1625,9 +1625,9 @@ namespace Miner
 								} else if (num < 0.175f) {
 									tiles[index].type = (byte)TILE_TYPE.ROYALITE;
 								} else if (num < 0.1751f) {
-									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(col, row, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
-							} else if (x < 1400) {
+							} else if (row < 1400) {
 								if (num < 0.14f) {
 									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.16f) {
@@ -1641,9 +1641,9 @@ namespace Miner
 								} else if (num < 0.175f) {
 									tiles[index].type = (byte)TILE_TYPE.ROYALITE;
 								} else if (num < 0.1751f) {
-									addKillPit(y, x, 10, TILE_TYPE.EMPTY_UNKNOWN);
+									addKillPit(col, row, 10, TILE_TYPE.EMPTY_UNKNOWN);
 								}
-							} else if (x < 1500) {
+							} else if (row < 1500) {
 								if (num < 0.14f) {
 									tiles[index].type = (byte)TILE_TYPE.ROCK;
 								} else if (num < 0.183f) {
@@ -1655,39 +1655,39 @@ namespace Miner
 						}
 					}
 					// Earth texture top layer
-					if (x == Minor.earthTop + 1) {
+					if (row == Minor.earthTop + 1) {
 						tiles[index].type = (byte)(TILE_TYPE.GRASS);
-						if (y / 3 == World.tileSize / 3) {
+						if (col / 3 == World.tileSize / 3) {
 							tiles[index].type = (byte)TILE_TYPE.EMPTY;
 						}
 					}
-					if (x == Minor.earthTop) {
-						if (y / 3 != World.tileSize / 3) {
+					if (row == Minor.earthTop) {
+						if (col / 3 != World.tileSize / 3) {
 							tiles[index].type = (byte)TILE_TYPE.GRASS_TALL;
 						}
 					}
-					if (x == Minor.earthTop + 3) {
-						if (y / 3 == World.tileSize / 3) {
+					if (row == Minor.earthTop + 3) {
+						if (col / 3 == World.tileSize / 3) {
 							tiles[index].type = (byte)TILE_TYPE.GRASS;
 						}
 					}
-					if (y < mapBorderSize || y >= mapWidth - mapBorderSize) {
+					if (col < mapBorderSize || col >= mapWidth - mapBorderSize) {
 						tiles[index].type = (byte)TILE_TYPE.ROCK;
 					}
 				}
 			}
-			for (x = 0; x < mapHeight; x++) {
-				for (y = 0; y < mapWidth; y++) {
-					if (y >= mapBorderSize && y < mapWidth - mapBorderSize) {
-						index = tileIndex(y, x);
-						if (x == barrier1Depth) {
+			for (row = 0; row < mapHeight; row++) {
+				for (col = 0; col < mapWidth; col++) {
+					if (col >= mapBorderSize && col < mapWidth - mapBorderSize) {
+						index = tileIndex(col, row);
+						if (row == barrier1Depth) {
 							tiles[index].type = (byte)TILE_TYPE.BARRIER_1;
 						}
-						if (x == barrier2Depth) {
+						if (row == barrier2Depth) {
 							tiles[index].type = (byte)TILE_TYPE.BARRIER_2;
 						}
 
-						updateEdge(y, x);
+						updateEdge(col, row);
 					}
 				}
 			}
