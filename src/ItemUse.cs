@@ -11,11 +11,6 @@ namespace Miner
         CapacityAdd = 64,
         DeathLost = 128,
 
-        IndirectUse = InstantUse, // oil, fuel, upgrades: used up when acquired
-        InventoryCount = CapacityAdd, // counts towards the bag limit
-        Value = Resource, // worth money when found
-        ShowItemTile = Buildable, // shows the tile it will be placed on
-
         EquipToUse = Usable | CapacityAdd,
         EquipToUseFuel = Usable | CapacityAdd,
         EquipToBuild = Usable | Buildable | CapacityAdd,

@@ -582,8 +582,8 @@ namespace Miner
 
         private bool addItem(Item item)
         {
-            if ((item.usage & ItemUse.IndirectUse) > 0)
-            {//oil, fuel, upgrades use IndirectUse
+            if ((item.usage & ItemUse.InstantUse) > 0)
+            {//oil, fuel, upgrades use InstantUse
 
                 if (item.type == Items.FuelRefill)
                 {
@@ -661,7 +661,7 @@ namespace Miner
 
             collectedItems.Add(item.type);
 
-            if ((item.usage & ItemUse.InventoryCount) > 0)
+            if ((item.usage & ItemUse.CapacityAdd) > 0)
             {
                 if (isItemMaxReached())
                     return false;//Cannot carry anymore
@@ -681,7 +681,7 @@ namespace Miner
             int ItemCount = 0;
             for (int i = 0; i < items.Count; i++)
             {
-                if ((items[i].usage & ItemUse.InventoryCount) > 0)//Only count InventoryItems towards bag limit
+                if ((items[i].usage & ItemUse.CapacityAdd) > 0)//Only count InventoryItems towards bag limit
                 {
                     ItemCount += items[i].count;
                 }
@@ -1328,7 +1328,7 @@ namespace Miner
             {
 
                 Item foundItem = new Item(Minor.tileData[digBlocks[index]].itemGiven);
-                if ((foundItem.usage & ItemUse.Value) > 0)//Play a sound if its worth money. (Items are value, gas, oil)
+                if ((foundItem.usage & ItemUse.Resource) > 0)//Play a sound if its worth money. (Items are value, gas, oil)
                 {
                     if (isItemNew(Minor.tileData[digBlocks[index]].itemGiven))
                     {
@@ -1537,7 +1537,7 @@ namespace Miner
             Rect.Width = (int)size.X;
             Rect.Height = (int)size.Y;
 
-            if (currentItem > -1 && currentItem < items.Count && (items[currentItem].usage & ItemUse.ShowItemTile) > 0)
+            if (currentItem > -1 && currentItem < items.Count && (items[currentItem].usage & ItemUse.Buildable) > 0)
             {
                 Rect.X = ((int)position.X + (int)size.X / 2) / World.tileSize;
                 Rect.X *= World.tileSize;
