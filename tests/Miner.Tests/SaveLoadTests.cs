@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Miner.Tests
 {
-    /// <summary>Saving at the tent, loading, deleting saves and the storage device (jobs 8-11).</summary>
+    /// <summary>Saving at the tent, loading, deleting saves and the storage device.</summary>
     public class SaveLoadTests : IDisposable
     {
         // Walks from the start of the trial map onto the tent and stops there.

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Miner.Tests
 {
-    /// <summary>Jobs 33-36: the inventory, and buying and selling at the shop.</summary>
+    /// <summary>The inventory, and buying and selling at the shop.</summary>
     public class ShopTests
     {
         // A new trial game, then a walk left from the start until the HUD shows "Enter Store".
