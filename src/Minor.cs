@@ -2566,13 +2566,13 @@ namespace Miner
 
             #region Camera Controlling
 
-            Vector2 oldCamera = camera - (player.position - cameraSize / 2);
+            Vector2 cameraOffset = camera - (player.position - cameraSize / 2);
             int speed = 10;
             if (firstCameraPan == true)
             {
                 player.AboveGround = true;
                 speed = 100;
-                if (oldCamera.Y > -4 * World.tileSize)
+                if (cameraOffset.Y > -4 * World.tileSize)
                 {
                     firstCameraPan = false;
                 }
@@ -2741,18 +2741,18 @@ namespace Miner
             }
 
             totalTimeMS += (int)deltaMS;
-            float shakeDetection = (float)System.Math.Sin((float)totalTimeMS * 0.01f) + 1;
+            float shakePulse = (float)System.Math.Sin((float)totalTimeMS * 0.01f) + 1;
             if (player.position.Y < (earthTop + 1) * World.tileSize || gameState != GameState.GameLoop)
             {
-                shakeDetection = 0;
+                shakePulse = 0;
             }
 
-            if (shakeDetection > 0 && screenShake > 0)
+            if (shakePulse > 0 && screenShake > 0)
             {
                 rumbleAmount = screenShake / 15;
             }
-            camera.X += ((shakeDetection * screenShake * (float)rnd.NextDouble()) - (shakeDetection * screenShake / 2));
-            camera.Y += ((shakeDetection * screenShake * (float)rnd.NextDouble()) - (shakeDetection * screenShake / 2));
+            camera.X += ((shakePulse * screenShake * (float)rnd.NextDouble()) - (shakePulse * screenShake / 2));
+            camera.Y += ((shakePulse * screenShake * (float)rnd.NextDouble()) - (shakePulse * screenShake / 2));
 
             if (borderVisibleFix == true)
             {

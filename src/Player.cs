@@ -1580,9 +1580,9 @@ namespace Miner
                 if (!pickAxeSprite.isAnimPlaying(null) && usingPick > 0)
                 {
                     Rectangle pickPosition = new Rectangle((int)(renderPoint.X + size.X / 2), (int)(renderPoint.Y + size.Y / 2), (int)(72 * Minor.gameScale), (int)(72 * Minor.gameScale));
-                    Rectangle pickFrameState = new Rectangle(0, 0, pickImage.Width, pickImage.Height);
+                    Rectangle pickSourceRect = new Rectangle(0, 0, pickImage.Width, pickImage.Height);
                     float rotateStart = 0, rotateEnd = 0;
-                    float rotateChange = 0;
+                    float pickRotation = 0;
                     Vector2 origin = new Vector2();
                     if (lastDirection == DIRECTIONS_4.LEFT)
                     {
@@ -1621,11 +1621,11 @@ namespace Miner
 
                     rotateStart = rotateStart / 180 * 3.14159f;
                     rotateEnd = rotateEnd / 180 * 3.14159f;
-                    rotateChange = (Math.Min((500 - usingPick) / 400.0f, 1.0f) * (rotateEnd - rotateStart) + rotateStart);
+                    pickRotation = (Math.Min((500 - usingPick) / 400.0f, 1.0f) * (rotateEnd - rotateStart) + rotateStart);
 
                     origin = new Vector2(pickImage.Width / 2, 66);
 
-                    spriteBatch.Draw(pickImage, pickPosition, pickFrameState, Color.White, rotateChange, origin, sprite_effect, 0);
+                    spriteBatch.Draw(pickImage, pickPosition, pickSourceRect, Color.White, pickRotation, origin, sprite_effect, 0);
                 }
 
                 if (controls[(int)Controls.Drill])

@@ -333,7 +333,7 @@ namespace Miner
 
 		public bool isBoulderHittingPlayer(Player player) {
 			bool boulderHit = false;
-			bool stoppedVoultY = false;
+			bool landedOnBoulder = false;
 			Rectangle playerRect = player.getRectangle();
 			for (int i = 0; i < boulders.Count; i++) {
 				if (boulders[i].type != BoulderType.Ladder) {
@@ -344,9 +344,9 @@ namespace Miner
 						{
 							player.velocity.Y = 0.0f;
 							player.position.Y = boulders[i].position.Y - player.size.Y;
-							stoppedVoultY = true;
+							landedOnBoulder = true;
 						}
-						if (!stoppedVoultY) {
+						if (!landedOnBoulder) {
 							int xSpot = (int)boulders[i].position.X / World.tileSize;
 							if (player.position.X + player.size.X / 2.0f > boulders[i].position.X + boulders[i].size.X / 2.0f)
 							{
